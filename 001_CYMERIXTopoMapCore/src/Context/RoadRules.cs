@@ -30,12 +30,6 @@ namespace CYMERIX.TopoMap.Core.Context
     }
 
     /// <summary>
-    /// How a road way's metres are known: tagged, derived from the lane count (lanes × 3.25 m), or the highway type's
-    /// typical width.
-    /// </summary>
-    public enum WidthSource { Tagged, Lanes, Estimated }
-
-    /// <summary>
     /// Decides, per way, what the generalisation should know about it.
     /// </summary>
     public static class RoadRules

@@ -46,7 +46,7 @@ namespace CYMERIX.TopoMap.Core.Context
                 // Paths with fewer than two points cannot form a ribbon and are skipped.
                 var path = ToShape(r.Points.Select(p => ToMeters(p, zone)), origin);
                 if (path.Count < 2) continue;
-                if (r.Kind == RoadKind.Road)
+                if (r.Kind == RoadKind.Carriageway)
                 {
                     // A sidewalk ribbon uses half the road width plus the sidewalk width, so it
                     // covers the carriageway too; the road seat is subtracted later.

@@ -31,7 +31,7 @@ namespace CYMERIX.TopoMap.Core.Contours
 
             GridStatistics stats = grid.Statistics;
             Validate(options, stats.Minimum, stats.Maximum);
-            Dictionary<long, List<GridEdge>> edgesByLevel = GridMarcher.MakeMap(grid, options.Interval, cancellationToken);
+            Dictionary<long, List<ContourSegment>> edgesByLevel = MarchingSquares.MarchSegments(grid, options.Interval, cancellationToken);
             return Assemble(edgesByLevel, options, cancellationToken);
         }
 
@@ -64,7 +64,7 @@ namespace CYMERIX.TopoMap.Core.Contours
         }
 
         internal static List<ContourLine> Assemble(
-            Dictionary<long, List<GridEdge>> edgesByLevel,
+            Dictionary<long, List<ContourSegment>> edgesByLevel,
             ContourOptions options,
             CancellationToken cancellationToken
         )
@@ -74,26 +74,26 @@ namespace CYMERIX.TopoMap.Core.Contours
             foreach (long level in edgesByLevel.Keys.OrderBy(k => k))
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                double elevation = GridMarcher.LevelElevation(level, options.Interval);
+                double elevation = MarchingSquares.LevelValue(level, options.Interval);
                 bool isMaster = options.IsMasterIndex(level);
-                foreach (var raw in ContourTopology.Chain(edgesByLevel[level]))
+                foreach (var raw in ContourPathWeld.Stitch(edgesByLevel[level]))
                 {
-                    List<Geo.Point2D> points = raw.Points();
+                    List<Geo.Point2D> points = raw.Points;
                     // Smoothing runs before simplification, and the length filter then measures
                     // the final geometry.
                     if (options.SmoothingIterations > 0)
                     {
-                        points = ContourSmoother.Chaikin(points, raw.IsClosed, options.SmoothingIterations);
+                        points = ContourSmoother.Chaikin(points, raw.Closed, options.SmoothingIterations);
                     }
                     if (options.SimplifyTolerance > 0)
                     {
-                        points = ContourSimplifier.DouglasPeucker(points, raw.IsClosed, options.SimplifyTolerance);
+                        points = ContourSimplifier.DouglasPeucker(points, raw.Closed, options.SimplifyTolerance);
                     }
-                    if (options.MinLength > 0 && ContourLine.PathLength(points, raw.IsClosed) < options.MinLength)
+                    if (options.MinLength > 0 && ContourLine.PathLength(points, raw.Closed) < options.MinLength)
                     {
                         continue;
                     }
-                    result.Add(new ContourLine(elevation, points, raw.IsClosed, isMaster));
+                    result.Add(new ContourLine(elevation, points, raw.Closed, isMaster));
                 }
             }
 

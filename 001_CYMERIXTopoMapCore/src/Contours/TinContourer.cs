@@ -49,7 +49,7 @@ namespace CYMERIX.TopoMap.Core.Contours
 
             // The level count is checked only after the height range has been gathered from the
             // merged vertices.
-            ContourGenerator.CheckLevelCount(options, zMin, zMax);
+            ContourGenerator.Validate(options, zMin, zMax);
             // Set after all vertices are merged, so EdgeKey uses the final count.
             vertexCount = vertices.Count;
             var segmentsByLevel = new Dictionary<long, List<ContourSegment>>();
@@ -99,7 +99,7 @@ namespace CYMERIX.TopoMap.Core.Contours
                 }
             }
 
-            return ContourGenerator.BuildLines(segmentsByLevel, options, cancellationToken);
+            return ContourGenerator.Assemble(segmentsByLevel, options, cancellationToken);
 
             int AddVertex(Point3D point)
             {

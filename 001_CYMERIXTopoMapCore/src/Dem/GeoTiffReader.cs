@@ -162,7 +162,7 @@ namespace CYMERIX.TopoMap.Core.Dem
             // pixel size.
             if (bounds is not null)
             {
-                if (crs.Kind != CrsKind.Geographic)
+                if (crs.Kind != RasterCrsKind.Geographic)
                     throw new DemFormatException(DemStrings.RasterNotGeographic + name);
                 // Índices conservadores sobre a janela nativa: o intervalo de linhas/colunas
                 // inteiras que interseccionam o retângulo.
@@ -396,7 +396,7 @@ namespace CYMERIX.TopoMap.Core.Dem
             FieldValue[]? fields = tif.GetField(tag);
             if (fields is null) return null;
             foreach (FieldValue f in fields)
-                if (f.Value is Array) return f.ToLongArray();
+                if (f.Value is Array) return f.TolongArray();
             return null;
         }
 

@@ -25,7 +25,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         public static void Write(ElevationGrid grid, string path)
         {
             if (grid is null) throw new ArgumentNullException(nameof(grid));
-            if (grid.Crs.Kind != CrsKind.Geographic)
+            if (grid.Crs.Kind != RasterCrsKind.Geographic)
                 throw new ArgumentException(DemStrings.WriterGeographicOnly, nameof(grid));
 
             // Cria o diretório de saída antes de abrir o arquivo.

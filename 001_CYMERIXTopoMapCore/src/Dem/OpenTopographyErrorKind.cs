@@ -25,4 +25,6 @@ public enum OpenTopographyErrorKind
     Timeout = 8,
     /// <summary>Response is not valid or cannot be parsed.</summary>
     InvalidResponse = 9,
+    /// <summary>The service answered with an empty file.</summary>
+    EmptyResult = 10,
 }

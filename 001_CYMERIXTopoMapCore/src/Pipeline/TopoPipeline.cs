@@ -218,7 +218,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
             }
 
             var source = request.UsesLocalFile ? null : request.Source;
-            if (source != null && source.Kind == DemSourceKind.Srtm)
+            if (source != null && source.Code.StartsWith("SRTM", StringComparison.OrdinalIgnoreCase))
             {
                 warnings.Add(source.Name + fh.gu.Fe());
             }
@@ -368,7 +368,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
 
         public static GeoBounds ExtentOf(ElevationGrid grid)
         {
-            if (grid.Crs.Kind == RasterCrsKind.LatLon)
+            if (grid.Crs.Kind == RasterCrsKind.Geographic)
             {
                 return new GeoBounds(grid.South, grid.West, grid.North, grid.East);
             }

@@ -47,7 +47,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
                 {
                     // Edge nodes are interpolated, because densified positions rarely fall on cell
                     // centers; points outside the grid or in no-data areas are skipped.
-                    float z = GridResampler.SampleInterpolated(utmGrid, p.X, p.Y, out bool outside);
+                    float z = GridResampler.Sample(utmGrid, p.X, p.Y, out bool outside);
                     if (!outside && !float.IsNaN(z)) points.Add(new Point3D(p.X, p.Y, z));
                 }
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CYMERIX.TopoMap.Core.Dem;
 using CYMERIX.TopoMap.Core.Geo;
+using CYMERIX.TopoMap.Core.Geometry;
 namespace CYMERIX.TopoMap.Core.Pipeline
 {
    /// <summary>
@@ -244,7 +245,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
       {
          // Points that fall outside the grid, or where the resampler gives NaN, are dropped
          // instead of being given a made-up elevation.
-         float z = GridResampler.A(grid, point.X, point.Y, out bool outside);
+         float z = GridResampler.Sample(grid, point.X, point.Y, out bool outside);
          if (!outside && !float.IsNaN(z)) points.Add(new Point3D(point.X, point.Y, z));
       }
    }

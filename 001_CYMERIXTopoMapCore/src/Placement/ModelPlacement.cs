@@ -189,7 +189,7 @@ namespace CYMERIX.TopoMap.Core.Placement
                     bool outside;
                     // The elevation is sampled at the rounded reference, not the exact corner or
                     // centre.
-                    float pad = Dem.GridResampler.ElevationAt(result.UtmGrid, easting, northing,
+                    float pad = Dem.GridResampler.Sample(result.UtmGrid, easting, northing,
                         out outside);
                     if (!outside && !float.IsNaN(pad))
                     {
