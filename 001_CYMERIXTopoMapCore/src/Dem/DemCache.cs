@@ -48,10 +48,9 @@ namespace CYMERIX.TopoMap.Core.Dem
     public sealed class DemCache
     {
 		/// <summary>
-		/// Entries are patterns for DirectoryInfo.EnumerateFiles; a pattern without a wildcard
-		/// matches only a file of exactly that name.
+		/// Entries are patterns for DirectoryInfo.EnumerateFiles.
 		/// </summary>
-		private static readonly string[] TileExtensions = { "*.tif", ".dt1", ".dt2" };
+		private static readonly string[] TileExtensions = { "*.tif", "*.dt1", "*.dt2" };
 
 		private readonly string _folder;
 

@@ -236,7 +236,7 @@ namespace CYMERIX.TopoMap.Core.Dem
                         request.Headers.Range = new System.Net.Http.Headers.RangeHeaderValue(firstByte, lastByte);
                         using (var response = await _client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, _cancellationToken).ConfigureAwait(false))
                         {
-                            if (!expectPartial && !response.IsSuccessStatusCode)
+                            if (!response.IsSuccessStatusCode)
                             {
                                 lastError = new WebException(string.Format(Strings.Get("err.urlstatus"), ShortUrl(), (int)response.StatusCode));
                                 continue;

@@ -24,7 +24,7 @@ public sealed class UsgsTiles : IDemTileSet
             // Example: lat 41, lon −105 gives "USGS_13_n41w105".
             string name = string.Format(
                 CultureInfo.InvariantCulture,
-                "USGS_13_{0}{1}0{2}03{3}600",
+                "USGS_13_{0}{1:00}{2}{3:000}",
                 lat < 0 ? 's' : 'n', Math.Abs(lat),
                 lon < 0 ? 'w' : 'e', Math.Abs(lon));
             yield return new Uri(

@@ -258,7 +258,8 @@ namespace CYMERIX.TopoMap.Core.Geo
                 if (!match.Groups["deg"].Success || match.Value.IndexOfAny(new[] { '°', 'º' }) < 0)
                     continue;
 
-                double value = ParseNumber(match.Groups["deg"].Value);
+                // Minutes and seconds add to the magnitude; the sign is applied once below.
+                double value = Math.Abs(ParseNumber(match.Groups["deg"].Value));
                 if (match.Groups["min"].Success)
                     value += ParseNumber(match.Groups["min"].Value) / 60.0;
                 if (match.Groups["sec"].Success)
@@ -266,11 +267,9 @@ namespace CYMERIX.TopoMap.Core.Geo
 
                 char hemisphere = match.Groups["hem"].Success
                     ? char.ToUpperInvariant(match.Groups["hem"].Value[0])
-                    : match.Groups["pre"].Success
-                        ? char.ToUpperInvariant(match.Groups["pre"].Value[0])
-                        : ' ';
+                    : ' ';
 
-                if (match.Groups["sign"].Value == "-" || hemisphere == 'S' || hemisphere == 'W' || hemisphere == 'O')
+                if (match.Groups["deg"].Value[0] == '-' || hemisphere == 'S' || hemisphere == 'W' || hemisphere == 'O')
                     value = -value;
 
                 parsed.Add((value, hemisphere, match.Value.Trim()));
