@@ -129,10 +129,10 @@ namespace CYMERIX.TopoMap.Core.Context
         private static HttpClient CreateHttpClient()
         {
             // Deflate/gzip are worth it: the buildings come in sizeable JSON blobs.
-            var client = new HttpClient(new HttpClientHandler
+            var client = new HttpClient(new ServiceRedirect(new HttpClientHandler
             {
                 AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate
-            });
+            }));
             // The server is told to give up at 90 s; the client waits some more for the response to
             // travel.
             client.Timeout = TimeSpan.FromSeconds(100);

@@ -157,7 +157,7 @@ public sealed class DirectDemClient : IDisposable
     private static HttpClient CreateHttpClient()
     {
         // Each request times out after 60 s instead of the HttpClient default.
-        HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+        HttpClient client = new HttpClient(new ServiceRedirect()) { Timeout = TimeSpan.FromSeconds(60) };
         // The assembly version in three parts is added to the User-Agent, with a fallback when
         // there is none.
         string version = typeof(DirectDemClient).Assembly.GetName().Version?.ToString(3) ?? Res.VersionFallback;

@@ -402,7 +402,7 @@ public sealed class OpenTopographyClient : IDisposable
 
     private static HttpClient CreateHttpClient()
     {
-        var client = new HttpClient
+        var client = new HttpClient(new ServiceRedirect())
         {
             // Las descargas LIDAR de un proyecto caben sobradamente en cinco minutos.
             Timeout = TimeSpan.FromMinutes(5)

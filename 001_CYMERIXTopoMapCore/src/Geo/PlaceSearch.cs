@@ -143,7 +143,7 @@ namespace CYMERIX.TopoMap.Core.Geo {
 
         /// <summary>Creates the HTTP client used when none is supplied.</summary>
         private static HttpClient CreateClient() {
-            HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+            HttpClient client = new HttpClient(new ServiceRedirect()) { Timeout = TimeSpan.FromSeconds(15) };
             // Nominatim's usage policy asks for an identifying user agent.
             string version = typeof(PlaceSearch).Assembly.GetName().Version?.ToString(3) ?? "unknown";
             client.DefaultRequestHeaders.UserAgent.ParseAdd($"TopoMap/{version} (https://maps.example)");

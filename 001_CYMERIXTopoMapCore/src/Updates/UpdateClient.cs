@@ -13,11 +13,16 @@ namespace CYMERIX.TopoMap.Core.Updates
     {
         private readonly HttpClient http;
 
-        public UpdateClient()
+        // The 30 s client timeout is an upper bound; CheckAsync cuts each check off sooner
+        // with its own 8 s token.
+        public UpdateClient() : this(new HttpClient(new ServiceRedirect()) { Timeout = TimeSpan.FromSeconds(30) })
         {
-            // The 30 s client timeout is an upper bound; CheckAsync cuts each check off sooner
-            // with its own 8 s token.
-            http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        }
+
+        /// <summary>Para pruebas: inyecta el cliente HTTP, que pasa a ser de esta instancia.</summary>
+        internal UpdateClient(HttpClient http)
+        {
+            this.http = http;
             http.DefaultRequestHeaders.UserAgent.ParseAdd(Strings.Default.UserAgentPrefix() + UpdateFeed.CurrentVersion);
         }
 
