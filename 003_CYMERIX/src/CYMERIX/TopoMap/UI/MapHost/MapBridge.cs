@@ -1,4 +1,16 @@
+using System.Globalization;
+using System.IO;
 using System.Runtime.Serialization;
+using System.Runtime.Serialization.Json;
+using System.Text;
+using CYMERIX.TopoMap.Core.Contours;
+using CYMERIX.TopoMap.Core.Dem;
+using CYMERIX.TopoMap.Core.Geo;
+using CYMERIX.TopoMap.Core.Licensing;
+using CYMERIX.TopoMap.Core.Pipeline;
+using CYMERIX.TopoMap.Core.Placement;
+using CYMERIX.TopoMap.Core.Settings;
+using CYMERIX.TopoMap.UI.Creation;
 
 namespace CYMERIX.TopoMap.UI.MapHost;
 
@@ -124,4 +136,328 @@ public sealed class ProjectCoordinatesInfo
     [DataMember(Name = "elevation")] public double Elevation { get; set; }
     [DataMember(Name = "angle")] public double Angle { get; set; }
     [DataMember(Name = "date")] public string? Date { get; set; }
+}
+
+/// <summary>The "type" tags of the messages between the map page and the host.</summary>
+public static class MapProtocol
+{
+    /// <summary>Page → host when the page has loaded; host → page as the InitMessage.</summary>
+    public const string Init = "init";
+    /// <summary>Page → host: the panel settings, saved.</summary>
+    public const string Settings = "settings";
+    /// <summary>Page → host: area and settings, run through the pipeline.</summary>
+    public const string Process = "process";
+    public const string Progress = "progress";
+    public const string Result = "result";
+    /// <summary>Page → host: the settings the user confirmed; the window closes with the result.</summary>
+    public const string Create = "create";
+    /// <summary>Page → host: stops a running process, or leaves the window when none runs.</summary>
+    public const string Cancel = "cancel";
+    public const string Error = "error";
+    public const string License = "license";
+}
+
+/// <summary>The "type" tags of the messages in MapPageMessages.cs.</summary>
+public static class MapMessageTypes
+{
+    public const string Coords = "coords";
+    public const string Context = "context";
+    public const string Update = "update";
+    public const string WindowState = "windowState";
+    public const string LocalFile = "localFile";
+}
+
+/// <summary>Licence state for the panel. Every key is refused, so the plan is Free.</summary>
+[DataContract]
+public sealed class LicenseMessage
+{
+    [DataMember(Name = "type")] public string Type { get; set; } = MapProtocol.License;
+    [DataMember(Name = "plan")] public string? Plan { get; set; }
+}
+
+/// <summary>A page → host message; area and settings are read where the tag takes them.</summary>
+[DataContract]
+public sealed class PageMessage
+{
+    [DataMember(Name = "type")] public string? Type { get; set; }
+    /// <summary>"Square" (the area is two opposite corners) or "Polygon" (the area is the ring).</summary>
+    [DataMember(Name = "shape")] public string? Shape { get; set; }
+    /// <summary>[point] = [lat, lon].</summary>
+    [DataMember(Name = "area")] public double[][]? Area { get; set; }
+    [DataMember(Name = "settings")] public PanelSettings? Settings { get; set; }
+}
+
+[DataContract]
+public sealed class ProgressMessage
+{
+    [DataMember(Name = "type")] public string Type { get; set; } = MapProtocol.Progress;
+    [DataMember(Name = "stage")] public string? Stage { get; set; }
+    [DataMember(Name = "fraction")] public double Fraction { get; set; }
+    [DataMember(Name = "message")] public string? Message { get; set; }
+}
+
+/// <summary>Summary of a processed area.</summary>
+[DataContract]
+public sealed class ResultMessage
+{
+    [DataMember(Name = "type")] public string Type { get; set; } = MapProtocol.Result;
+    [DataMember(Name = "zone")] public string? Zone { get; set; }
+    [DataMember(Name = "source")] public string? Source { get; set; }
+    [DataMember(Name = "min")] public double Min { get; set; }
+    [DataMember(Name = "max")] public double Max { get; set; }
+    [DataMember(Name = "points")] public long Points { get; set; }
+    [DataMember(Name = "columns")] public long Columns { get; set; }
+    [DataMember(Name = "rows")] public long Rows { get; set; }
+    [DataMember(Name = "cell")] public double Cell { get; set; }
+    [DataMember(Name = "contours")] public int Contours { get; set; }
+    [DataMember(Name = "masters")] public int Masters { get; set; }
+    [DataMember(Name = "levels")] public int Levels { get; set; }
+    [DataMember(Name = "warnings")] public string[]? Warnings { get; set; }
+}
+
+[DataContract]
+public sealed class ErrorMessage
+{
+    [DataMember(Name = "type")] public string Type { get; set; } = MapProtocol.Error;
+    [DataMember(Name = "message")] public string? Message { get; set; }
+}
+
+/// <summary>
+/// Handles the map page's messages, apart from WPF: each message comes in as JSON text, replies go
+/// out as JSON text through <c>post</c>. Settings are saved to <c>settingsPath</c>; DXF/CSV exports
+/// are named in <c>exportFolder</c>.
+/// </summary>
+public sealed class MapBridge(RevitContext context, Action<string> post, TopoSettings settings,
+    string settingsPath, string exportFolder, DemRepository? repository)
+{
+    /// <summary>The TopoSettings placement value that places the terrain at its real coordinates.</summary>
+    public const string Georeferenced = "Georeferenced";
+
+    private CancellationTokenSource? run;
+    private TopoResult? result;
+
+    /// <summary>Create: the processed result and the options the user confirmed.</summary>
+    public event Action<TopoResult, CreateOptions>? Created;
+
+    /// <summary>Cancel while nothing runs: the user leaves without creating.</summary>
+    public event Action? Closed;
+
+    public async Task HandleAsync(string json)
+    {
+        try
+        {
+            var message = Read<PageMessage>(json);
+            switch (message.Type)
+            {
+                case MapProtocol.Init: Post(Init()); break;
+                case MapProtocol.Settings: Save(message.Settings, message.Shape); break;
+                case MapProtocol.Process: await ProcessAsync(message); break;
+                case MapProtocol.Create: Create(message.Settings ?? ToPanel()); break;
+                case MapProtocol.Cancel:
+                    if (run != null) run.Cancel();
+                    else Closed?.Invoke();
+                    break;
+                // The tags of MapMessageTypes and the API key/licence messages get their cases here.
+            }
+        }
+        catch (Exception error)
+        {
+            Post(new ErrorMessage { Message = error.Message });
+        }
+    }
+
+    /// <summary>Stops a running process (the window is closing).</summary>
+    public void Stop() => run?.Cancel();
+
+    private InitMessage Init() => new()
+    {
+        Host = context.HostInfo,
+        Sources = DemCatalog.All.Select(s => new SourceInfo
+        {
+            Code = s.Code, Name = s.Name, Kind = s.KindLabel, Resolution = s.ResolutionMeters,
+            Datum = s.VerticalDatum, Note = s.Note, NeedsKey = s.NeedsApiKey,
+            Coverage = [s.CoverageSouth, s.CoverageWest, s.CoverageNorth, s.CoverageEast],
+        }).ToArray(),
+        Types = context.ToposolidTypes.Select(t => new ItemInfo { Id = t.Id, Name = t.Name }).ToArray(),
+        Levels = context.Levels.Select(l => new ItemInfo { Id = l.Id, Name = l.Name }).ToArray(),
+        DefaultTypeId = context.ToposolidTypes.FirstOrDefault()?.Id ?? 0,
+        DefaultLevelId = context.DefaultLevelId,
+        HasApiKey = !string.IsNullOrWhiteSpace(settings.GetApiKey()),
+        Settings = ToPanel(),
+        Shape = settings.Shape,
+        Project = new ProjectCoordinatesInfo
+        {
+            HasShared = context.Coordinates.HasSharedCoordinates, ByTopoMap = context.Coordinates.SetByTopoMap,
+            Zone = context.Coordinates.Zone, Easting = context.Coordinates.Easting,
+            Northing = context.Coordinates.Northing, Elevation = context.Coordinates.Elevation,
+            Angle = context.Coordinates.AngleDegrees, Date = context.Coordinates.Date,
+        },
+        SectorPoints = ToposolidSectors.DefaultMaxPoints,
+        SectorAutoPoints = ToposolidSectors.AutoSectorPoints,
+        NeedsOnboarding = !settings.OnboardingDone,
+        License = new LicenseMessage { Plan = (settings.CommercialLicense().Commercial ? Plan.Pro : Plan.Free).ToString() },
+    };
+
+    private async Task ProcessAsync(PageMessage message)
+    {
+        if (message.Area is not { Length: > 0 })
+        {
+            Post(new ErrorMessage { Message = "Draw a rectangle or a polygon on the map first." });
+            return;
+        }
+
+        var panel = message.Settings ?? ToPanel();
+        var points = message.Area.Select(p => new GeoPoint(p[0], p[1])).ToList();
+        var request = new TopoRequest { CellSize = panel.Cell, Contours = Contours(panel), ApiKey = settings.GetApiKey() };
+        if (message.Shape == "Polygon")
+            request.Polygon = new GeoPolygon(points);
+        else
+            request.Area = new GeoBounds(points.Min(p => p.Latitude), points.Min(p => p.Longitude),
+                points.Max(p => p.Latitude), points.Max(p => p.Longitude));
+        if (!string.IsNullOrWhiteSpace(panel.LocalFile))
+            request.LocalFilePath = panel.LocalFile;
+        request.Source = DemCatalog.Find(panel.Source ?? "") ?? DemCatalog.SuggestFor(request.Area ?? request.Polygon.Bounds);
+        Save(panel, message.Shape);
+
+        result = null;
+        run = new CancellationTokenSource();
+        try
+        {
+            result = await new TopoPipeline(repository!).RunAsync(request, new Relay(this), run.Token);
+        }
+        finally
+        {
+            run.Dispose();
+            run = null;
+        }
+
+        var stats = result.Statistics;
+        Post(new ResultMessage
+        {
+            Zone = result.Zone.ToString(), Source = result.Source?.Name ?? Path.GetFileName(result.SourceFilePath),
+            Min = stats.MinElevation, Max = stats.MaxElevation, Points = stats.PointCount,
+            Columns = stats.Columns, Rows = stats.Rows, Cell = stats.CellSize, Contours = stats.ContourCount,
+            Masters = stats.MasterContourCount, Levels = stats.LevelCount, Warnings = result.Warnings.ToArray(),
+        });
+    }
+
+    private void Create(PanelSettings panel)
+    {
+        if (result == null)
+        {
+            Post(new ErrorMessage { Message = "Process an area before creating." });
+            return;
+        }
+
+        Save(panel, null);
+        string name = "topomap-" + DateTime.Now.ToString("yyyyMMdd-HHmmss", CultureInfo.InvariantCulture);
+        if (panel.ExportDxf || panel.ExportCsv)
+            Directory.CreateDirectory(exportFolder);
+        var options = new CreateOptions
+        {
+            ToposolidTypeId = panel.TypeId,
+            LevelId = panel.LevelId,
+            ReferencePoint = Parse(panel.ReferencePoint, ReferencePointKind.Center),
+            ElevationMode = Parse(panel.ElevationMode, ElevationMode.SubtractMinimum),
+            Georeference = panel.Placement == Georeferenced,
+            UseProjectCoordinates = panel.UseProjectCoordinates,
+            NativeContours = panel.NativeContours,
+            ModelLines = panel.ModelLines,
+            Contours = Contours(panel),
+            TerrainTolerance = panel.TerrainTolerance ?? settings.TerrainTolerance,
+            UsePolyline = panel.Polyline,
+            GroupLines = panel.GroupLines,
+            Sectorize = panel.Sectorize,
+            SectorCount = panel.SectorAuto ? 0 : panel.SectorCount,
+            IncludeEstimatedBuildings = panel.BuildingsEstimated,
+            EstimatedBuildingHeight = panel.BuildingHeight,
+            CreateRoads = panel.Roads,
+            CreateSidewalks = panel.Sidewalks,
+            SidewalkWidth = panel.SidewalkWidth,
+            DxfPath = panel.ExportDxf ? Path.Combine(exportFolder, name + ".dxf") : null,
+            CsvPath = panel.ExportCsv ? Path.Combine(exportFolder, name + ".csv") : null,
+        };
+        Created?.Invoke(result, options);
+    }
+
+    private static ContourOptions Contours(PanelSettings panel) => new()
+    {
+        Interval = panel.Interval, MasterEvery = panel.MasterEvery, SmoothingIterations = panel.Smoothing,
+        SimplifyTolerance = panel.Simplify, MinLength = panel.MinLength,
+    };
+
+    private static T Parse<T>(string? text, T fallback) where T : struct, Enum
+        => Enum.TryParse(text, out T value) ? value : fallback;
+
+    /// <summary>The saved settings as the panel shows them; type and level are saved by name.</summary>
+    private PanelSettings ToPanel() => new()
+    {
+        Source = settings.Source, Cell = settings.Cell, Interval = settings.Interval, MasterEvery = settings.MasterEvery,
+        NativeContours = settings.NativeContours, ModelLines = settings.ModelLines, Polyline = settings.Polyline,
+        GroupLines = settings.GroupLines, KeepDownloads = settings.KeepDownloads, Sectorize = settings.Sectorize,
+        SectorCount = settings.SectorCount, SectorAuto = settings.SectorCount == 0, Smoothing = settings.Smoothing,
+        Simplify = settings.Simplify, MinLength = settings.MinLength, TerrainTolerance = settings.TerrainTolerance,
+        ElevationMode = settings.ElevationMode, ReferencePoint = settings.ReferencePoint, Placement = settings.Placement,
+        TypeId = context.ToposolidTypes.FirstOrDefault(t => t.Name == settings.ToposolidType)?.Id
+            ?? context.ToposolidTypes.FirstOrDefault()?.Id ?? 0,
+        LevelId = context.Levels.FirstOrDefault(l => l.Name == settings.Level)?.Id ?? context.DefaultLevelId,
+        Buildings = settings.Buildings, BuildingsEstimated = settings.IncludeEstimatedBuildings,
+        BuildingHeight = settings.EstimatedBuildingHeight, Roads = settings.Roads, Sidewalks = settings.Sidewalks,
+        SidewalkWidth = settings.SidewalkWidth,
+    };
+
+    private void Save(PanelSettings? panel, string? shape)
+    {
+        if (panel == null)
+            return;
+        settings.Source = panel.Source!;
+        settings.Cell = panel.Cell;
+        settings.Interval = panel.Interval;
+        settings.MasterEvery = panel.MasterEvery;
+        settings.NativeContours = panel.NativeContours;
+        settings.ModelLines = panel.ModelLines;
+        settings.Polyline = panel.Polyline;
+        settings.GroupLines = panel.GroupLines;
+        settings.KeepDownloads = panel.KeepDownloads;
+        settings.Sectorize = panel.Sectorize;
+        settings.SectorCount = panel.SectorAuto ? 0 : panel.SectorCount;
+        settings.Smoothing = panel.Smoothing;
+        settings.Simplify = panel.Simplify;
+        settings.MinLength = panel.MinLength;
+        settings.TerrainTolerance = panel.TerrainTolerance ?? settings.TerrainTolerance;
+        settings.ElevationMode = panel.ElevationMode ?? settings.ElevationMode;
+        settings.ReferencePoint = panel.ReferencePoint ?? settings.ReferencePoint;
+        settings.Placement = panel.Placement ?? settings.Placement;
+        settings.ToposolidType = context.ToposolidTypes.FirstOrDefault(t => t.Id == panel.TypeId)?.Name ?? settings.ToposolidType;
+        settings.Level = context.Levels.FirstOrDefault(l => l.Id == panel.LevelId)?.Name ?? settings.Level;
+        settings.Buildings = panel.Buildings;
+        settings.IncludeEstimatedBuildings = panel.BuildingsEstimated;
+        settings.EstimatedBuildingHeight = panel.BuildingHeight;
+        settings.Roads = panel.Roads;
+        settings.Sidewalks = panel.Sidewalks;
+        settings.SidewalkWidth = panel.SidewalkWidth;
+        settings.Shape = shape ?? settings.Shape;
+        settings.Save(settingsPath);
+    }
+
+    private static T Read<T>(string json)
+    {
+        using var stream = new MemoryStream(Encoding.UTF8.GetBytes(json));
+        return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(stream)!;
+    }
+
+    private void Post<T>(T message)
+    {
+        using var stream = new MemoryStream();
+        new DataContractJsonSerializer(typeof(T)).WriteObject(stream, message);
+        post(Encoding.UTF8.GetString(stream.ToArray()));
+    }
+
+    private sealed class Relay(MapBridge bridge) : IProgress<PipelineProgress>
+    {
+        public void Report(PipelineProgress value) => bridge.Post(new ProgressMessage
+        {
+            Stage = value.Stage.ToString(), Fraction = value.Fraction, Message = value.Message,
+        });
+    }
 }
