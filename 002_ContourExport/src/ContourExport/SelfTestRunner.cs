@@ -167,8 +167,8 @@ internal static class SelfTestRunner
         {
             ToposolidTypeId = type.Id.Value,
             LevelId = model.Id.Value,
-            ReferencePoint = ReferencePointKind.Centroid,
-            ElevationMode = ElevationMode.Absolute,
+            ReferencePoint = ReferencePointKind.Center,
+            ElevationMode = ElevationMode.Real,
             Georeference = testCase.Georeference,
             NativeContours = !testCase.SkipContours,
             ModelLines = testCase.ModelLines,

@@ -38,8 +38,8 @@ internal static class SubdivisionBuilder
     {
         var report = new ContourRequest
         {
-            AsphaltMaterialName = StringTable.GetString96(),
-            SidewalkMaterialName = StringTable.GetString97(),
+            ProjectName = StringTable.GetString96(),
+            Label = StringTable.GetString97(),
         };
         // Nothing to place, so the report carries only the two material names and all counters
         // stay at zero.
@@ -148,8 +148,8 @@ internal static class SubdivisionBuilder
     /// Returns null when fewer than three distinct points remain, so degenerate regions are dropped
     /// instead of producing invalid curves.
     /// </summary>
-    private static CurveLoop TryMaterializeAreaOf(
-        Document doc, IReadOnlyList<Point2D> area, ModelPlacement placement)
+    internal static CurveLoop TryMaterializeAreaOf(
+        Document doc, IReadOnlyList<Point2D> area, ModelPlacement placement, double z = 0)
     {
         // Twice Revit's short curve tolerance, so the lines that remain are clearly longer than
         // the shortest allowed curve.
@@ -158,7 +158,7 @@ internal static class SubdivisionBuilder
         foreach (var point in area)
         {
             var local = placement.ToLocal(point);
-            var xyz = new XYZ(UnitConverter.MetersToInternal(local.X), UnitConverter.MetersToInternal(local.Y), 0);
+            var xyz = new XYZ(UnitConverter.MetersToInternal(local.X), UnitConverter.MetersToInternal(local.Y), z);
             if (loop.Count == 0 || loop[^1].DistanceTo(xyz) > tolerance)
             {
                 loop.Add(xyz);
@@ -187,7 +187,7 @@ internal static class SubdivisionBuilder
     /// <summary>
     /// Matched by exact name; an existing material keeps its own colours.
     /// </summary>
-    private static ElementId EnsureMaterial(Document doc, string name, Color color)
+    internal static ElementId EnsureMaterial(Document doc, string name, Color color)
     {
         var existing = new FilteredElementCollector(doc)
             .OfClass(typeof(Material))

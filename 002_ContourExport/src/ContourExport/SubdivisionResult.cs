@@ -15,4 +15,7 @@ internal sealed class SubdivisionResult
     public List<string> Messages { get; } = [];
 
     public int Count { get; set; }
+
+    /// <summary>Records how many outlines are planned, before any is built.</summary>
+    public void Planned(int count) => Count = count;
 }

@@ -19,4 +19,9 @@ public enum ContourCurveMode
     /// Separate short segments instead of one joined curve.
     /// </summary>
     Segments,
+
+    /// <summary>
+    /// A polyline first, retried as a spline when the polyline is refused.
+    /// </summary>
+    Auto,
 }
