@@ -3,6 +3,8 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Text;
+using CYMERIX.TopoMap.Core.Buildings;
+using CYMERIX.TopoMap.Core.Context;
 using CYMERIX.TopoMap.Core.Contours;
 using CYMERIX.TopoMap.Core.Dem;
 using CYMERIX.TopoMap.Core.Geo;
@@ -10,6 +12,7 @@ using CYMERIX.TopoMap.Core.Licensing;
 using CYMERIX.TopoMap.Core.Pipeline;
 using CYMERIX.TopoMap.Core.Placement;
 using CYMERIX.TopoMap.Core.Settings;
+using CYMERIX.TopoMap.Core.Updates;
 using CYMERIX.TopoMap.UI.Creation;
 
 namespace CYMERIX.TopoMap.UI.MapHost;
@@ -222,19 +225,31 @@ public sealed class ErrorMessage
     [DataMember(Name = "message")] public string? Message { get; set; }
 }
 
+/// <summary>The window's size and state, kept between runs in window.json beside the settings file.</summary>
+[DataContract]
+public sealed class WindowPlacement
+{
+    [DataMember(Name = "width")] public double Width { get; set; }
+    [DataMember(Name = "height")] public double Height { get; set; }
+    [DataMember(Name = "maximized")] public bool Maximized { get; set; }
+}
+
 /// <summary>
 /// Handles the map page's messages, apart from WPF: each message comes in as JSON text, replies go
 /// out as JSON text through <c>post</c>. Settings are saved to <c>settingsPath</c>; DXF/CSV exports
-/// are named in <c>exportFolder</c>.
+/// are named in <c>exportFolder</c>. <c>osm</c> fetches the urban context, <c>updates</c> checks for
+/// a newer version when the page starts.
 /// </summary>
 public sealed class MapBridge(RevitContext context, Action<string> post, TopoSettings settings,
-    string settingsPath, string exportFolder, DemRepository? repository)
+    string settingsPath, string exportFolder, DemRepository? repository,
+    OsmContextClient? osm = null, UpdateClient? updates = null)
 {
     /// <summary>The TopoSettings placement value that places the terrain at its real coordinates.</summary>
     public const string Georeferenced = "Georeferenced";
 
     private CancellationTokenSource? run;
     private TopoResult? result;
+    private OsmContext? osmContext;
 
     /// <summary>Create: the processed result and the options the user confirmed.</summary>
     public event Action<TopoResult, CreateOptions>? Created;
@@ -242,22 +257,36 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
     /// <summary>Cancel while nothing runs: the user leaves without creating.</summary>
     public event Action? Closed;
 
-    public async Task HandleAsync(string json)
+    /// <summary>
+    /// <paramref name="file"/> is the path of a file the page sent along with the message (a KML
+    /// for coords, a GeoTIFF for localFile); without it the message's own file/path is read.
+    /// </summary>
+    public async Task HandleAsync(string json, string? file = null)
     {
         try
         {
             var message = Read<PageMessage>(json);
             switch (message.Type)
             {
-                case MapProtocol.Init: Post(Init()); break;
+                case MapProtocol.Init:
+                    Post(Init());
+                    if (updates != null && await updates.CheckAsync() is { } manifest)
+                        Post(new UpdateMessage
+                        {
+                            Version = manifest.Version, Current = UpdateFeed.CurrentVersion, Date = manifest.Date,
+                            Notes = manifest.Notes, Critical = manifest.Critical, Page = UpdateFeed.PageOf(manifest),
+                        });
+                    break;
                 case MapProtocol.Settings: Save(message.Settings, message.Shape); break;
                 case MapProtocol.Process: await ProcessAsync(message); break;
-                case MapProtocol.Create: Create(message.Settings ?? ToPanel()); break;
+                case MapProtocol.Create: await CreateAsync(message.Settings ?? ToPanel()); break;
                 case MapProtocol.Cancel:
                     if (run != null) run.Cancel();
                     else Closed?.Invoke();
                     break;
-                // The tags of MapMessageTypes and the API key/licence messages get their cases here.
+                case MapMessageTypes.Coords: Post(Coords(Read<CoordsMessage>(json), file)); break;
+                case MapMessageTypes.LocalFile: Post(LocalFile(file ?? Read<LocalFileMessage>(json).Path)); break;
+                case MapMessageTypes.Context: Post(await ContextAsync(message.Settings ?? ToPanel())); break;
             }
         }
         catch (Exception error)
@@ -268,6 +297,34 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
 
     /// <summary>Stops a running process (the window is closing).</summary>
     public void Stop() => run?.Cancel();
+
+    private string WindowFile => Path.Combine(Path.GetDirectoryName(settingsPath)!, "window.json");
+
+    /// <summary>The window's size and state of the last run; null before the first.</summary>
+    public WindowPlacement? LoadWindow()
+    {
+        try
+        {
+            return File.Exists(WindowFile) ? Read<WindowPlacement>(File.ReadAllText(WindowFile)) : null;
+        }
+        catch (Exception error) when (error is IOException or UnauthorizedAccessException or SerializationException)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>Called as the window closes; a size that cannot be written is only lost.</summary>
+    public void SaveWindow(WindowPlacement placement)
+    {
+        try
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(WindowFile)!);
+            File.WriteAllText(WindowFile, Json(placement));
+        }
+        catch (Exception error) when (error is IOException or UnauthorizedAccessException)
+        {
+        }
+    }
 
     private InitMessage Init() => new()
     {
@@ -298,6 +355,135 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
         License = new LicenseMessage { Plan = (settings.CommercialLicense().Commercial ? Plan.Pro : Plan.Free).ToString() },
     };
 
+    /// <summary>
+    /// Pasted coordinates (one row per line, its text in "a") or a KML/KMZ file, read in the
+    /// CoordinateFormat named by purpose; UTM needs the zone. The reply carries the rows with their
+    /// errors (a file's points written in that format), the points [lat, lon] and their UTM zone.
+    /// </summary>
+    private static CoordsMessage Coords(CoordsMessage message, string? file)
+    {
+        var format = Parse(message.Purpose, CoordinateFormat.LatLon);
+        bool hasZone = UtmZone.TryParse(message.Zone ?? "", out UtmZone zone);
+        var reply = new CoordsMessage { Purpose = format.ToString(), File = file ?? message.File, Zone = message.Zone };
+        List<CoordinateRow> rows;
+        if (reply.File != null)
+        {
+            try
+            {
+                var ring = KmlReader.Read(reply.File)[0].Ring;
+                if (!hasZone)
+                    zone = UtmZone.FromPoint(ring[0]);
+                rows = CoordinateList.Format(ring, format, zone)
+                    .Select((cells, i) => new CoordinateRow { Line = i + 1, First = cells[0], Second = cells[1], Point = ring[i] }).ToList();
+            }
+            catch (KmlFormatException error)
+            {
+                reply.Error = error.Message;
+                return reply;
+            }
+        }
+        else if (format == CoordinateFormat.Utm && !hasZone)
+        {
+            reply.Error = "Give the UTM zone of the coordinates, e.g. 30N.";
+            return reply;
+        }
+        else
+            rows = CoordinateList.Parse(string.Join("\n", (message.Rows ?? []).Select(r => r.First)), format, zone);
+
+        var points = CoordinateList.Points(rows);
+        reply.Rows = rows.Select(r => new CoordRowInfo
+        {
+            Line = r.Line, Label = r.Label, First = r.First, Second = r.Second, Ok = r.Point != null, Error = r.Error,
+        }).ToArray();
+        reply.Points = points.Select(p => new[] { p.Latitude, p.Longitude }).ToArray();
+        if (points.Count == 0)
+            reply.Error = "No usable coordinates.";
+        else if (format != CoordinateFormat.Utm)
+            reply.Zone = UtmZone.FromLatLon(points.Average(p => p.Latitude), points.Average(p => p.Longitude)).ToString();
+        else
+            reply.Zone = zone.ToString();
+        return reply;
+    }
+
+    /// <summary>A local GeoTIFF as the source: its extent, CRS and resolution, or why it cannot be read.</summary>
+    private static LocalFileMessage LocalFile(string? path)
+    {
+        var reply = new LocalFileMessage { Path = path, Name = Path.GetFileName(path) };
+        try
+        {
+            var preview = DemPreview.Load(path!);
+            var area = preview.Area;
+            reply.Bounds = [area.South, area.West, area.North, area.East];
+            reply.Info = string.Format(CultureInfo.InvariantCulture, "{0}, {1:0.#} m cells, {2} × {3}, zone {4}",
+                preview.Grid.Crs, preview.ResolutionMeters, preview.Grid.Columns, preview.Grid.Rows, preview.Zone);
+        }
+        catch (Exception error) when (error is DemFormatException or ArgumentException)
+        {
+            reply.Error = error.Message;
+        }
+        return reply;
+    }
+
+    /// <summary>The urban context of the processed area, as the create step would build it.</summary>
+    private async Task<ContextMessage> ContextAsync(PanelSettings panel)
+    {
+        if (result == null)
+            return new ContextMessage { Error = "Process an area before loading its context." };
+        OsmContext found;
+        try
+        {
+            found = await FetchContextAsync(panel);
+        }
+        catch (OsmException error)
+        {
+            return new ContextMessage { Error = error.Message };
+        }
+
+        var zone = result.Zone;
+        var ring = Ring(result);
+        var prisms = panel.Buildings
+            ? BuildingPlanner.Prepare(found.Buildings, zone, ring, result.UtmGrid, panel.BuildingsEstimated, panel.BuildingHeight)
+            : [];
+        var layout = StreetPlanner.Build(found.Roads, zone, ring, panel.Sidewalks, panel.SidewalkWidth);
+        double[] LonLat(Point2D p)
+        {
+            var point = CoordinateTransformer.ToGeographic(new UtmPoint(p.X, p.Y, zone));
+            return [point.Longitude, point.Latitude];
+        }
+        double[][][][] Areas(List<StreetRegion> regions) =>
+            regions.Select(r => new[] { r.Outer }.Concat(r.Holes).Select(line => line.Select(LonLat).ToArray()).ToArray()).ToArray();
+        return new ContextMessage
+        {
+            Roads = panel.Roads ? Areas(layout.Roads) : [], Sidewalks = Areas(layout.Sidewalks),
+            RoadArea = panel.Roads ? layout.RoadArea : 0, SidewalkArea = layout.SidewalkArea, RoadCount = layout.RoadCount,
+            RoadsWithWidth = layout.RoadsWithWidth, MappedWalkways = layout.MappedWalkways,
+            Items = prisms.Select(p => new BuildingInfo
+            {
+                Points = p.Outer.Select(LonLat).ToArray(), Height = p.Height, Estimated = p.Source == HeightSource.Estimated,
+            }).ToArray(),
+            Tagged = prisms.Count(p => p.Source == HeightSource.Tagged),
+            Levels = prisms.Count(p => p.Source == HeightSource.Levels),
+            Estimated = prisms.Count(p => p.Source == HeightSource.Estimated),
+        };
+    }
+
+    /// <summary>The OpenStreetMap context of the processed area, fetched once per result.</summary>
+    private async Task<OsmContext> FetchContextAsync(PanelSettings panel)
+        => osmContext ??= await osm!.GetContextAsync(result!.Area, panel.BuildingHeight);
+
+    /// <summary>The processed outline in UTM metres, as TerrainBuilder clips to it: the polygon, else the area's envelope.</summary>
+    private static IReadOnlyList<Point2D> Ring(TopoResult topo)
+    {
+        if (topo.PolygonUtm is { Count: >= 3 })
+            return topo.PolygonUtm;
+        var envelope = topo.Area.GetUtmEnvelope(topo.Zone);
+        return
+        [
+            new Point2D(envelope.MinEasting, envelope.MinNorthing), new Point2D(envelope.MaxEasting, envelope.MinNorthing),
+            new Point2D(envelope.MaxEasting, envelope.MaxNorthing), new Point2D(envelope.MinEasting, envelope.MaxNorthing),
+        ];
+    }
+
     private async Task ProcessAsync(PageMessage message)
     {
         if (message.Area is not { Length: > 0 })
@@ -320,6 +506,7 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
         Save(panel, message.Shape);
 
         result = null;
+        osmContext = null;
         run = new CancellationTokenSource();
         try
         {
@@ -341,13 +528,15 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
         });
     }
 
-    private void Create(PanelSettings panel)
+    private async Task CreateAsync(PanelSettings panel)
     {
         if (result == null)
         {
             Post(new ErrorMessage { Message = "Process an area before creating." });
             return;
         }
+
+        var found = panel.UseContext && (panel.Buildings || panel.Roads || panel.Sidewalks) ? await FetchContextAsync(panel) : null;
 
         Save(panel, null);
         string name = "topomap-" + DateTime.Now.ToString("yyyyMMdd-HHmmss", CultureInfo.InvariantCulture);
@@ -369,9 +558,11 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
             GroupLines = panel.GroupLines,
             Sectorize = panel.Sectorize,
             SectorCount = panel.SectorAuto ? 0 : panel.SectorCount,
+            Buildings = panel.Buildings && found != null ? found.Buildings : [],
             IncludeEstimatedBuildings = panel.BuildingsEstimated,
             EstimatedBuildingHeight = panel.BuildingHeight,
             CreateRoads = panel.Roads,
+            Roads = (panel.Roads || panel.Sidewalks) && found != null ? found.Roads : [],
             CreateSidewalks = panel.Sidewalks,
             SidewalkWidth = panel.SidewalkWidth,
             DxfPath = panel.ExportDxf ? Path.Combine(exportFolder, name + ".dxf") : null,
@@ -437,6 +628,9 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
         settings.Sidewalks = panel.Sidewalks;
         settings.SidewalkWidth = panel.SidewalkWidth;
         settings.Shape = shape ?? settings.Shape;
+        // A missing key leaves the saved one as it is; a blank one clears it.
+        if (panel.ApiKey != null)
+            settings.SetApiKey(panel.ApiKey);
         settings.Save(settingsPath);
     }
 
@@ -446,12 +640,14 @@ public sealed class MapBridge(RevitContext context, Action<string> post, TopoSet
         return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(stream)!;
     }
 
-    private void Post<T>(T message)
+    private static string Json<T>(T value)
     {
         using var stream = new MemoryStream();
-        new DataContractJsonSerializer(typeof(T)).WriteObject(stream, message);
-        post(Encoding.UTF8.GetString(stream.ToArray()));
+        new DataContractJsonSerializer(typeof(T)).WriteObject(stream, value);
+        return Encoding.UTF8.GetString(stream.ToArray());
     }
+
+    private void Post<T>(T message) => post(Json(message));
 
     private sealed class Relay(MapBridge bridge) : IProgress<PipelineProgress>
     {

@@ -52,6 +52,7 @@ public sealed class CoordsMessage
 [DataContract]
 public sealed class BuildingInfo
 {
+    /// <summary>[point] = [lon, lat], like the roads.</summary>
     [DataMember(Name = "pts")] public double[][]? Points { get; set; }
     /// <summary>
     /// A missing "h" deserializes to 0 because Height is a non-nullable double. Read Estimated to
@@ -62,16 +63,16 @@ public sealed class BuildingInfo
 }
 
 /// <summary>Context geometry extracted for the current downloaded area:
-/// flat WGS84 road/sidewalk polylines, presentation areas, counts, and
+/// WGS84 road/sidewalk areas, building footprints, counts, and
 /// any failure kept contained from the map.</summary>
 [DataContract]
 public sealed class ContextMessage
 {
     [DataMember(Name = "type")] public string Type { get; set; } = MapMessageTypes.Context;
-    /// <summary>[line][point] = [lon, lat].</summary>
+    /// <summary>[area][ring][point] = [lon, lat]; ring 0 is the outline, the others its holes.</summary>
     [DataMember(Name = "roads")] public double[][][][]? Roads { get; set; }
     /// <summary>
-    /// Same [line][point] = [lon, lat] layout as Roads.
+    /// Same [area][ring][point] = [lon, lat] layout as Roads.
     /// </summary>
     [DataMember(Name = "sidewalks")] public double[][][][]? Sidewalks { get; set; }
     /// <summary>
