@@ -137,9 +137,9 @@ namespace CYMERIX.TopoMap.Core.Context
             // travel.
             client.Timeout = TimeSpan.FromSeconds(100);
             // ToString(3) keeps major.minor.build, e.g. "1.2.3". The fallback is used when the
-            // assembly has no version.
+            // assembly has no version. Request headers must be ASCII, so the comment has no accents.
             var version = typeof(OsmContextClient).Assembly.GetName().Version?.ToString(3) ?? "3";
-            client.DefaultRequestHeaders.UserAgent.ParseAdd("CYMERIX-TopoMap/" + version + " (mapas topográficos; contacto@mapas.example)");
+            client.DefaultRequestHeaders.UserAgent.ParseAdd("CYMERIX-TopoMap/" + version + " (mapas topograficos; contacto@mapas.example)");
             return client;
         }
 
