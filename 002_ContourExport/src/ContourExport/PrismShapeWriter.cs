@@ -23,7 +23,7 @@ internal sealed class BuildReport
     public void SetFailedCount(int value) => failedCount = value;
     public string? GetCategoryName() => categoryName;
     public void SetCategoryName(string value) => categoryName = value;
-    /// <summary>Buildings whose height came from the data (tagged height or levels), not an estimate.</summary>
+    /// <summary>Buildings whose height is an estimate; their comments say so.</summary>
     public int GetSourceHeightCount() => sourceHeightCount;
     public void SetSourceHeightCount(int value) => sourceHeightCount = value;
     public string? GetMaterialName() => materialName;
@@ -50,7 +50,7 @@ internal static class PrismShapeWriter
         report.SetCategoryHidden(document.ActiveView?.GetCategoryHidden(category.Id) ?? false);
 
         var shapes = new List<DirectShape>();
-        var fromSource = 0;
+        var estimated = 0;
         var failed = 0;
         preprocessor.Label = "Buildings";
         using (var transaction = new Transaction(document, "CYMERIX TopoMap - Buildings"))
@@ -79,8 +79,8 @@ internal static class PrismShapeWriter
                     shape.SetShape(new List<GeometryObject> { solid });
                     shape.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS)?.Set(prism.Comment);
                     shapes.Add(shape);
-                    if (prism.Source != HeightSource.Estimated)
-                        fromSource++;
+                    if (prism.Source == HeightSource.Estimated)
+                        estimated++;
                 }
                 catch (Exception exception) when (exception is Autodesk.Revit.Exceptions.ArgumentException or Autodesk.Revit.Exceptions.InvalidOperationException)
                 {
@@ -95,7 +95,7 @@ internal static class PrismShapeWriter
         // Failure processing may delete shapes at commit, so only the ones still valid count.
         report.SetCreated(report.GetCommitted() ? shapes.Count(shape => shape.IsValidObject) : 0);
         report.SetFailedCount(failed);
-        report.SetSourceHeightCount(report.GetCommitted() ? fromSource : 0);
+        report.SetSourceHeightCount(report.GetCommitted() ? estimated : 0);
         return report;
     }
 }
