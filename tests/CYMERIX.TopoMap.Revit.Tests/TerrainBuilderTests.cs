@@ -18,7 +18,7 @@ namespace CYMERIX.TopoMap.Revit.Tests;
 public class TerrainBuilderTests
 {
     /// <summary>A plane rising 1000 m per degree of longitude over 40 x 40 cells of 0.0005°, as a GeoTIFF.</summary>
-    private static async Task<TopoResult> SlopeResult()
+    internal static string WriteSlope()
     {
         const int size = 40;
         const double cell = 0.0005, west = -0.39, north = 39.48;
@@ -27,8 +27,11 @@ public class TerrainBuilderTests
             values[i] = (float)(100 + 1000 * (i % size + 0.5) * cell);
         string path = Path.Combine(Path.GetTempPath(), "topomap-revit-" + Guid.NewGuid().ToString("N") + ".tif");
         GeoTiffWriter.Write(new ElevationGrid(size, size, values, RasterCrs.Wgs84Geographic, west, north, cell, cell), path);
-        return await new TopoPipeline(null).RunAsync(new TopoRequest { LocalFilePath = path, Contours = new ContourOptions { Interval = 2, MasterEvery = 5 } });
+        return path;
     }
+
+    private static Task<TopoResult> SlopeResult() =>
+        new TopoPipeline(null).RunAsync(new TopoRequest { LocalFilePath = WriteSlope(), Contours = new ContourOptions { Interval = 2, MasterEvery = 5 } });
 
     private static GeoPoint At(TopoResult topo, double east, double north)
     {
