@@ -72,9 +72,6 @@ namespace CYMERIX.TopoMap.Core
             lock (MigrationLock)
             {
                 if (migrationChecked) return;
-                // Set before migrating so a failure is not retried on every access; a failed
-                // migration stays failed for the life of the process.
-                migrationChecked = true;
 
                 // Los nombres viejos salieron al mundo con esta forma de organizar las carpetas
                 // (%LocalAppData%\CYMERIX\TopoDEM\logs). Al cambiarlos, los ajustes y el historial de
@@ -83,6 +80,9 @@ namespace CYMERIX.TopoMap.Core
                 // Roaming and Local are migrated separately; each has its own marker, so one can
                 // succeed while the other does not.
                 Migrate(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
+                // Set only once both are migrated, so the unlocked fast path never runs ahead of the
+                // copy. Migrate swallows its I/O and access failures, so those are not retried on every access.
+                migrationChecked = true;
             }
         }
 

@@ -51,7 +51,7 @@ app.MapGet("/opentopography.s3.sdsc.edu/raster/{set}/{folder}/{file}", (string f
 app.MapGet("/prd-tnm.s3.amazonaws.com/StagedProducts/Elevation/13/TIFF/current/{folder}/{file}", (string folder, string file) =>
 {
     Match m = Regex.Match(file, @"^USGS_13_([ns])(\d\d)([ew])(\d{3})\.tif$");
-    return !m.Success || file != folder + ".tif" ? Results.NotFound()
+    return !m.Success || file != "USGS_13_" + folder + ".tif" ? Results.NotFound()
         : Tile(file, Signed(m, 1) - 1, Signed(m, 3), 1, 1);
 });
 app.MapGet("/metadados.snirh.gov.br/files/anadem_v1_tiles/{file}", (string file) =>

@@ -28,7 +28,7 @@ namespace CYMERIX.TopoMap.Core.Tests
             var zone = new UtmZone(34, false);
             GeoPoint utmPoint = CoordinateTransformer.ToGeographic(new UtmPoint(701234.5, 4197654.25, zone));
 
-            var utm = CoordinateList.Parse("name;E;N\nP1;701234,5;4197654,25\n\n4197654.25 701234.5\n50000 4197654", CoordinateFormat.Utm, zone);
+            var utm = CoordinateList.Parse("name;E;N\r\nP1;701234,5;4197654,25\r\n\r\n4197654.25 701234.5\n50000 4197654", CoordinateFormat.Utm, zone);
             var geo = CoordinateList.Parse("1,37.8972,22.74\nKorinthia 37°53′50″N 22°44′24″E\n22.74,137.9", CoordinateFormat.LonLat, zone);
 
             Assert.Equal(new[] { 2, 4, 5 }, utm.Select(r => r.Line));

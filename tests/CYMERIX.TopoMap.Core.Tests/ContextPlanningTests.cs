@@ -71,6 +71,13 @@ namespace CYMERIX.TopoMap.Core.Tests
                 },
             };
             Assert.Null(Road("roundabout", 0, new Dictionary<string, string> { ["highway"] = "junction", ["junction"] = "roundabout" }));
+            Assert.Null(Road("roundabout", 0, new Dictionary<string, string> { ["highway"] = "primary", ["junction"] = "roundabout" }));
+            Assert.Null(Road("underground", 0, new Dictionary<string, string> { ["highway"] = "residential", ["level"] = "-1" }));
+            Assert.False(Road("mapped", 0, new Dictionary<string, string> { ["highway"] = "residential", ["sidewalk"] = "both" }).EstimateSidewalks);
+            RoadLine plaza = RoadRules.Classify("plaza", new Dictionary<string, string> { ["highway"] = "pedestrian", ["area"] = "yes" }, Geo(0, 0, 10, 0, 10, 10, 0, 0));
+            RoadLine footway = Road("footway", 0, new Dictionary<string, string> { ["highway"] = "footway" });
+            Assert.Equal((RoadKind.Walkway, 5.0, true), (plaza.Kind, plaza.Width, plaza.IsArea));
+            Assert.Equal((RoadKind.Walkway, RoadRules.DefaultSidewalkWidth), (footway.Kind, footway.Width));
             Assert.Equal((3 * RoadRules.LaneWidth, WidthSource.Lanes), (context.Roads[0].Width, context.Roads[0].WidthSource));
             Assert.Equal((6.5, WidthSource.Estimated), (context.Roads[1].Width, context.Roads[1].WidthSource));
             Assert.Equal(new[] { false, true }, context.Roads.Select(r => r.EstimateSidewalks));

@@ -19,9 +19,9 @@ namespace CYMERIX.TopoMap.Core.Tests
         {
             string[] Names(GeoBounds b) => new UsgsTiles().TilesFor(b).Select(u => u.Segments[u.Segments.Length - 2] + u.Segments.Last()).ToArray();
 
-            Assert.Equal(new[] { "USGS_13_n41w106/USGS_13_n41w106.tif", "USGS_13_n41w105/USGS_13_n41w105.tif" },
+            Assert.Equal(new[] { "n41w106/USGS_13_n41w106.tif", "n41w105/USGS_13_n41w105.tif" },
                 Names(new GeoBounds(40.2, -105.5, 40.8, -104.5)));
-            Assert.Equal(new[] { "USGS_13_s12e005/USGS_13_s12e005.tif" }, Names(new GeoBounds(-12.5, 5.2, -12.1, 5.7)));
+            Assert.Equal(new[] { "s12e005/USGS_13_s12e005.tif" }, Names(new GeoBounds(-12.5, 5.2, -12.1, 5.7)));
         }
 
         [Fact]
@@ -53,6 +53,34 @@ namespace CYMERIX.TopoMap.Core.Tests
                 content.Headers.ContentRange = new ContentRangeHeaderValue(from, to, File.Length);
                 return Task.FromResult(new HttpResponseMessage(HttpStatusCode.PartialContent) { Content = content });
             }
+        }
+
+        /// <summary>Serves the first half of <c>file</c> for any tile, then drops the connection.</summary>
+        private sealed class DroppingServer : HttpMessageHandler
+        {
+            public byte[] File;
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct)
+                => Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StreamContent(new DroppingStream(File)) });
+        }
+
+        private sealed class DroppingStream : MemoryStream
+        {
+            public DroppingStream(byte[] file) : base(file, 0, file.Length / 2) { }
+            public override int Read(byte[] buffer, int offset, int count) =>
+                base.Read(buffer, offset, count) is int n && n > 0 ? n : throw new IOException("connection dropped");
+        }
+
+        [Fact]
+        public async Task DirectTileCutOffMidDownloadReportsTheBrokenDownload()
+        {
+            string folder = PipelineTests.TempFolder();
+            var server = new DroppingServer { File = File.ReadAllBytes(PipelineTests.WriteCone(folder)) };
+
+            var error = await Assert.ThrowsAsync<OpenTopographyException>(() => new DirectDemClient(new HttpClient(server))
+                .DownloadAsync(DemCatalog.Find("CopernicusWorldDEM-30"), new GeoBounds(40.40, -3.74, 40.44, -3.70), Path.Combine(folder, "dem.tif")));
+            Assert.Equal(OpenTopographyErrorKind.ServerError, error.Kind);
+            Assert.IsType<IOException>(error.InnerException);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ public static class BuildingPlanner
             if (footprint.IsEstimated && !includeEstimated) continue;
 
             List<Point2D> outer = Thin(footprint.Outer.Select(p => ToZone(p, zone)));
-            if (outer == null) { skipped_no_terrain++; continue; }   // Degenerate after snapping.
+            if (outer == null) continue;   // Degenerate after snapping.
             Point2D centre = Centroid(outer);
             if (!PolygonMath.Contains(area, centre.X, centre.Y)) continue;
 

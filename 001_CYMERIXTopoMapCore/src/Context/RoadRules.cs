@@ -63,7 +63,7 @@ namespace CYMERIX.TopoMap.Core.Context
             // The way is on the street where it is, but it is not a line of the topomap: no deck, no footways, and it
             // must stay permeable.
             if (Has(tags, "boundary") || Has(tags, "natural") || Has(tags, "building") || Has(tags, "disused", "yes")
-                || (tags.TryGetValue("indoor", out string indoor) && int.TryParse(indoor, NumberStyles.Integer, CultureInfo.InvariantCulture, out int level)
+                || (tags.TryGetValue("level", out string levelTag) && int.TryParse(levelTag, NumberStyles.Integer, CultureInfo.InvariantCulture, out int level)
                     && level < 0))
             {
                 return null;
@@ -84,19 +84,20 @@ namespace CYMERIX.TopoMap.Core.Context
                 IsLoop = closed && !area,
             };
 
-            if (RoadTypes.TryGetValue(highway, out var type))
+            // A pedestrian way is a walkway, not a carriageway, when tagged pedestrian=foot or mapped as an area.
+            bool walkway = highway == "footway" || highway == "pedestrian" && (Has(tags, "pedestrian", "foot") || area);
+            if (!walkway && RoadTypes.TryGetValue(highway, out var type))
             {
-                // Junction rims are left out of the road lines.
-                if (highway == "junction" && (Has(tags, "junction", "roundabout") || Has(tags, "junction", "circular")
+                // Junction rims, such as roundabouts, are left out of the road lines whatever their highway type.
+                if (Has(tags, "junction", "roundabout") || Has(tags, "junction", "circular")
                     || Has(tags, "junction", "traffic_circle") || Has(tags, "junction:type", "intersection")
-                    || Has(tags, "junction:type", "no")))
+                    || Has(tags, "junction:type", "no"))
                 {
                     return null;
                 }
 
-                // A closed area of a carriageway type (such as a pedestrian plaza) is dropped
-                // here, before it could become a carriageway; only the walkway branch below ever
-                // sees it, and this return keeps it from getting there.
+                // A closed area of a carriageway type is dropped here, before it could become a
+                // carriageway; a pedestrian plaza goes to the walkway branch below instead.
                 if (area)
                 {
                     return null;
@@ -105,18 +106,17 @@ namespace CYMERIX.TopoMap.Core.Context
                 line.Kind = RoadKind.Carriageway;
                 (line.Width, line.WidthSource) = Width(tags, type.Width);
                 // Footways are estimated only for types that earn them, when the data does not
-                // already say sidewalk=yes, and when walking is not forbidden.
-                line.EstimateSidewalks = type.Sidewalks && !Has(tags, "sidewalk", "yes") && !WalkwayForbidden(tags);
+                // already carry sidewalks (any sidewalk value but no), and when walking is not forbidden.
+                line.EstimateSidewalks = type.Sidewalks && !Has(tags, "sidewalk") && !WalkwayForbidden(tags);
                 return line;
             }
 
-            // A pedestrian way is a walkway only when tagged pedestrian=foot or mapped as an area;
-            // a plain pedestrian street is caught earlier as a carriageway, since "pedestrian" is
-            // in the road types.
-            if (highway == "footway" || highway == "pedestrian" && (Has(tags, "pedestrian", "foot") || area))
+            // A plain pedestrian street was taken above as a carriageway, since "pedestrian" is in
+            // the road types.
+            if (walkway)
             {
                 line.Kind = RoadKind.Walkway;
-                (line.Width, line.WidthSource) = Width(tags, highway == "footway" ? 5.0 : DefaultSidewalkWidth);
+                (line.Width, line.WidthSource) = Width(tags, highway == "footway" ? DefaultSidewalkWidth : 5.0);
                 return line;
             }
 
@@ -149,11 +149,11 @@ namespace CYMERIX.TopoMap.Core.Context
         {
             foreach (string key in new[] { "foot", "access" })
             {
-                // Either foot or access with no, private or use_sidepath forbids walking; the
-                // first match wins.
-                if (tags.TryGetValue(key, out string value) && (value == "no" || value == "private" || value == "use_sidepath"))
+                // The first of foot and access that is tagged decides: no, private or use_sidepath
+                // forbids walking, so foot=yes allows it whatever access says.
+                if (tags.TryGetValue(key, out string value))
                 {
-                    return true;
+                    return value == "no" || value == "private" || value == "use_sidepath";
                 }
             }
 

@@ -104,8 +104,8 @@ public sealed class DemSource
     public int VerticalEpsg => VerticalDatum switch
     {
         "EGM2008" => 3855,
-        "EVRF2007" => 5773,
-        "PL-KRON86-NH" => 5703,
+        "EVRF2007" => 5621,
+        "PL-KRON86-NH" => 9650,
         _ => 0,
     };
 

@@ -93,11 +93,13 @@ public sealed class DirectDemClient : IDisposable
                 // passed along.
                 tileGrid = GeoTiffReader.Read(buffer, Path.GetFileName(tile.AbsolutePath), bounds, buffer.PrefetchRanges);
             }
-            catch (AggregateException ex) when (buffer.Error is null)
+            catch (Exception ex) when (ex is AggregateException || buffer.Error is not null)
             {
                 // When the buffer has no error, a single inner exception is rethrown unwrapped. A
-                // buffer error takes priority over the exception from the reader.
-                throw ex.InnerExceptions.Count == 1 ? ex.InnerException! : ex;
+                // buffer error takes priority over the exception from the reader: it is thrown below.
+                if (buffer.Error is null)
+                    throw ((AggregateException)ex).InnerExceptions.Count == 1 ? ex.InnerException! : ex;
+                tileGrid = null;
             }
 
             if (buffer.Error is not null)

@@ -75,7 +75,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         public override int Read(object clientData, byte[] buffer, int offset, int count)
         {
             int done = (int)Math.Max(0, Math.Min(count, _data.Length - _position));
-            Buffer.BlockCopy(_data, (int)_position, buffer, offset, done);
+            if (done > 0) Buffer.BlockCopy(_data, (int)_position, buffer, offset, done);
             _position += done;
             _progress?.Invoke(_position);
             return done;

@@ -239,6 +239,7 @@ namespace CYMERIX.TopoMap.Core.Dem
                             if (!response.IsSuccessStatusCode)
                             {
                                 lastError = new WebException(string.Format(Strings.Get("err.urlstatus"), ShortUrl(), (int)response.StatusCode));
+                                if (attempt < 2) await Task.Delay(RetryDelay, _cancellationToken).ConfigureAwait(false);
                                 continue;
                             }
                             // A 200 reply means the server ignored the Range header and sent the

@@ -27,8 +27,9 @@ public sealed class UsgsTiles : IDemTileSet
                 "USGS_13_{0}{1:00}{2}{3:000}",
                 lat < 0 ? 's' : 'n', Math.Abs(lat),
                 lon < 0 ? 'w' : 'e', Math.Abs(lon));
+            // The folder is the bare coordinate part, e.g. "n41w105".
             yield return new Uri(
-                Base + name + "/" + name + ".tif");
+                Base + name.Substring("USGS_13_".Length) + "/" + name + ".tif");
         }
     }
 }

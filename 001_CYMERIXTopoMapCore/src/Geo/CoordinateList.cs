@@ -41,10 +41,11 @@ namespace CYMERIX.TopoMap.Core.Geo
         public static List<CoordinateRow> Parse(string text, CoordinateFormat format, UtmZone zone)
         {
             var rows = new List<CoordinateRow>();
-            // Byte order marks are removed and '\r' becomes '\n', so CRLF, CR and LF line endings
-            // all split the same way; the blank lines this leaves are skipped below.
+            // Byte order marks are removed, and CRLF and then '\r' become '\n', so CRLF, CR and LF
+            // line endings all split the same way.
             string normalized = (text ?? string.Empty)
                 .Replace("\uFEFF", string.Empty)
+                .Replace("\r\n", "\n")
                 .Replace('\r', '\n');
 
             string[] lines = normalized.Split('\n');

@@ -203,10 +203,9 @@ namespace CYMERIX.TopoMap.Core.Geo
                 var a = ring[i];
                 var b = ring[(i + 1) % ring.Count];
                 output.Add(a);
-                // For a 25 m edge at 10 m spacing, steps is 2, which adds one midpoint and gives
-                // 12.5 m pieces. An edge shorter than two spacings gains no points, so a piece can
-                // run up to just under twice the spacing.
-                int steps = (int)Math.Floor(a.DistanceTo(b) / spacing);
+                // For a 25 m edge at 10 m spacing, steps is 3, which adds two points and gives
+                // 8.33 m pieces, none longer than the spacing.
+                int steps = (int)Math.Ceiling(a.DistanceTo(b) / spacing);
                 for (int step = 1; step < steps; step++)
                 {
                     // The end vertex is not added here; it is added as the start of the next edge.
