@@ -122,9 +122,9 @@ public class ToposolidType : ElementType
 {
     internal ToposolidType(Document doc) : base(doc) { }
 
-    // The setting handed out is a copy: changes reach the type through SetContourSettting.
+    // The setting handed out is a copy: changes reach the type through SetContourSetting.
     public ContourSetting GetContourSetting() => new(B.Get<ContourSettingItem[]>("contours") ?? []);
-    public void SetContourSettting(ContourSetting setting) => B.Set("contours", setting.Items.ToArray());
+    public void SetContourSetting(ContourSetting setting) => B.Set("contours", setting.Items.ToArray());
 }
 
 public class ContourSetting

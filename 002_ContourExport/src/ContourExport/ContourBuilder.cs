@@ -164,8 +164,8 @@ internal static class ContourBuilder
             }
             curveIds.AddRange(modelCurveIds);
         }
-        // Counts ids whose element is no longer a model curve.
-        result.TotalCurveCount = contourCurves.Values.Sum(ids => ids.Count(id => !(document.GetElement(id) is ModelCurve)));
+        // Counts every id drawn, whatever became of its element at commit.
+        result.TotalCurveCount = contourCurves.Values.Sum(ids => ids.Count);
         result.CreatedCurveCount = result.Committed ? curveIds.Count : 0;
         if (result.Committed)
         {

@@ -73,7 +73,7 @@ internal static class ContourBuilder3
                 contourSetting.AddContourRange(minimumFeet, maximumFeet, majorStepFeet, majorCategory);
             }
 
-            target.SetContourSettting(contourSetting);
+            target.SetContourSetting(contourSetting);
         }
         catch (Exception ex) when (ex is Autodesk.Revit.Exceptions.ArgumentException or Autodesk.Revit.Exceptions.InvalidOperationException)
         {
