@@ -122,12 +122,8 @@ public class FilteredElementCollector(Document document) : IEnumerable<Element>
 
     public FilteredElementCollector OfClass(Type type) => With(type.IsInstanceOfType);
     public FilteredElementCollector OfCategory(BuiltInCategory category) => With(e => e.Cat == category);
-    public FilteredElementCollector WhereElementIsElementType() => With(e => e is ElementType);
     public FilteredElementCollector WhereElementIsNotElementType() => With(e => e is not ElementType);
     public int GetElementCount() => this.Count();
-    public IList<Element> ToElements() => this.ToList();
-    public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
-    public Element? FirstElement() => this.FirstOrDefault();
 
     // A snapshot in id order, so callers may change the document while they iterate.
     public IEnumerator<Element> GetEnumerator() =>
