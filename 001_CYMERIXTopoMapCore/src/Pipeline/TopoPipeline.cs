@@ -382,11 +382,11 @@ namespace CYMERIX.TopoMap.Core.Pipeline
                 CoordinateTransformer.ToGeographic(new UtmPoint(grid.East, grid.North, zone))
             };
 
-            double north = Math.Max(corners[0].Latitude, corners[1].Latitude);
-            double south = Math.Min(corners[2].Latitude, corners[3].Latitude);
-            double east = Math.Max(corners[0].Longitude, corners[2].Longitude);
-            double west = Math.Min(corners[1].Longitude, corners[3].Longitude);
-            return new GeoBounds(north, east, south, west);
+            double south = Math.Max(corners[0].Latitude, corners[1].Latitude);
+            double north = Math.Min(corners[2].Latitude, corners[3].Latitude);
+            double west = Math.Max(corners[0].Longitude, corners[2].Longitude);
+            double east = Math.Min(corners[1].Longitude, corners[3].Longitude);
+            return new GeoBounds(south, west, north, east);
         }
 
         public static double ResolutionMetersOf(ElevationGrid grid)
