@@ -36,17 +36,17 @@ namespace CYMERIX.TopoMap.Core.Contours
             // Written as !(Interval > 0) so that NaN also fails; infinity is rejected separately
             // because every level index would collapse to zero or overflow.
             if (!(Interval > 0) || double.IsInfinity(Interval))
-                errors.Add(Rs.ct_e001);
+                errors.Add(Rs.IntervalNotPositive);
             if (MasterEvery < 1)
-                errors.Add(Rs.ct_e002);
+                errors.Add(Rs.MasterEveryTooSmall);
             if (SmoothingIterations < 0 || SmoothingIterations > 3)
-                errors.Add(Rs.ct_e003);
+                errors.Add(Rs.SmoothingOutOfRange);
             // A negative or NaN tolerance is an error, while 0 is valid and means simplification
             // is off.
             if (SimplifyTolerance < 0 || double.IsNaN(SimplifyTolerance))
-                errors.Add(Rs.ct_e004);
+                errors.Add(Rs.SimplifyToleranceNegative);
             if (MinLength < 0 || double.IsNaN(MinLength))
-                errors.Add(Rs.ct_e005);
+                errors.Add(Rs.MinLengthNegative);
             return errors;
         }
 
@@ -58,7 +58,7 @@ namespace CYMERIX.TopoMap.Core.Contours
             // The negated comparison also rejects NaN, which would otherwise turn into a
             // meaningless cast to long.
             if (!(interval > 0))
-                throw new System.ArgumentOutOfRangeException(Rs.ct_e006);
+                throw new System.ArgumentOutOfRangeException(Rs.IntervalParameter);
             // Rounding up at the low end and down at the high end keeps both ends inside the
             // range, e.g. zMin 12.3, zMax 17.8, interval 5 gives first 3, last 3, which is the
             // single level 15. If first > last there are no levels.

@@ -14,7 +14,7 @@ namespace CYMERIX.TopoMap.Core.Contours
             IReadOnlyList<Point2D> points, bool closed, double tolerance)
         {
             if (points == null)
-                throw new ArgumentNullException(Rs.ct_e020);
+                throw new ArgumentNullException(Rs.PointsParameter);
             // A missing or non-positive tolerance, or fewer than three points, returns an
             // unchanged copy, never the caller's own list.
             if (!(tolerance > 0) || points.Count < 3)

@@ -16,7 +16,7 @@ namespace CYMERIX.TopoMap.Core.Contours
             IReadOnlyList<Point2D> points, bool closed, int iterations)
         {
             if (points == null)
-                throw new ArgumentNullException(Rs.ct_e020);
+                throw new ArgumentNullException(Rs.PointsParameter);
 
             var current = new List<Point2D>(points);
             // Out-of-range iterations are clamped to 0–3 rather than rejected.

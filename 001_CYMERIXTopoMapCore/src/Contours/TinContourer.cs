@@ -17,12 +17,12 @@ namespace CYMERIX.TopoMap.Core.Contours
             double mergeTolerance = DefaultMergeTolerance, CancellationToken cancellationToken = default)
         {
             if (triangles == null)
-                throw new ArgumentNullException(Rs.ct_e007);
+                throw new ArgumentNullException(Rs.TrianglesParameter);
             if (options == null)
-                throw new ArgumentNullException(Rs.ct_e019);
+                throw new ArgumentNullException(Rs.OptionsParameter);
             // The negated comparison also rejects a NaN tolerance.
             if (!(mergeTolerance > 0))
-                throw new ArgumentOutOfRangeException(Rs.ct_e008);
+                throw new ArgumentOutOfRangeException(Rs.MergeToleranceParameter);
 
             var vertexIndex = new Dictionary<(long, long), int>();
             var vertices = new List<Point3D>();

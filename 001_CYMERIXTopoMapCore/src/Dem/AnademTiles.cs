@@ -17,7 +17,7 @@ public sealed class AnademTiles : IDemTileSet
     /// <summary>
     /// Built once from the space-separated list; the lookup is case-sensitive.
     /// </summary>
-    internal static readonly HashSet<string> Cells = new HashSet<string>(Res.AnademCsv.Split(' '));
+    internal static readonly HashSet<string> Cells = new HashSet<string>(Res.AnademCellList.Split(' '));
     private const string Base = "https://metadados.snirh.gov.br/files/anadem_v1_tiles/";
     // Oznaczenia pasów szerokości, bez I i O.
     private const string Letters = "CDEFGHJKLMNPQRSTUVWX";

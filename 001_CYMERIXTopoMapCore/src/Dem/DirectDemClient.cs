@@ -110,8 +110,8 @@ public sealed class DirectDemClient : IDisposable
                     throw buffer.Error;
                 throw buffer.Error as OpenTopographyException
                     ?? new OpenTopographyException(OpenTopographyErrorKind.ServerError,
-                        Res.DemTileDownloadFailed + source.Name + Res.DemHostTileHttpFor + tile.Host
-                        + Res.DemTileMissing + buffer.Error.Message, null, buffer.Error);
+                        Res.DemTileDownloadFailed + source.Name + Res.DemTileFrom + tile.Host
+                        + Res.DemTileFailed + buffer.Error.Message, null, buffer.Error);
             }
 
             // Uzupełnienie kodu EPSG wysokości, gdy kafelek go nie zawiera.

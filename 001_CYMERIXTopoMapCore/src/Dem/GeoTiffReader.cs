@@ -137,7 +137,7 @@ namespace CYMERIX.TopoMap.Core.Dem
                     DemStrings.TooBig, width, height));
             if (channels != 1)
                 throw new DemFormatException(DemStrings.MultibandUnsupported
-                    + channels.ToString() + DemStrings.MinimalMdt);
+                    + channels.ToString() + DemStrings.MultibandAdvice);
 
             SampleReader? sampleReader = SampleReader.ForFormat(sampleFormat, bits);
             if (sampleReader is null)

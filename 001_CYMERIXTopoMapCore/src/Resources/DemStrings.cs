@@ -10,7 +10,7 @@ namespace CYMERIX.TopoMap.Core
         public const string TooBig = "The raster has {0} x {1} cells, more than can be read at once.";
         public const string ClippedTooBig = "The clipped window has {0} x {1} cells, more than can be read at once.";
         public const string MultibandUnsupported = "Rasters with several bands are not supported (bands: ";
-        public const string MinimalMdt = "); use a single-band DEM.";
+        public const string MultibandAdvice = "); use a single-band DEM.";
         public const string UnsupportedSampleFormat = "Unsupported sample format {0} with {1} bits.";
         public const string RasterNotGeographic = "Only a geographic (latitude/longitude) raster can be clipped: ";
         public const string SirgasWarning = "The raster uses SIRGAS 2000, taken as WGS 84 (difference below a few centimetres).";

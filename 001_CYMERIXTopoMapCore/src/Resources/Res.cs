@@ -13,8 +13,8 @@ namespace CYMERIX.TopoMap.Core
         public const string DemKindDsm = "DSM";
         public const string DemSourceNeedsApiKey = "This source has no direct tiles; it needs an OpenTopography API key.";
         public const string DemTileDownloadFailed = "Downloading a tile of ";
-        public const string DemHostTileHttpFor = " from ";
-        public const string DemTileMissing = " failed: ";
+        public const string DemTileFrom = " from ";
+        public const string DemTileFailed = " failed: ";
         public const string DemNoCoverageInArea = " has no data in this area.";
         public const string PartialSuffix = ".partial";
         public const string VersionFallback = "0.0.0";
@@ -23,7 +23,7 @@ namespace CYMERIX.TopoMap.Core
         /// The ANADEM cells (6° zone and 8° band) inside the source's coverage in the catalog:
         /// zones 17 to 25, bands F to P.
         /// </summary>
-        public const string AnademCsv =
+        public const string AnademCellList =
             "17F 17G 17H 17J 17K 17L 17M 17N 17P 18F 18G 18H 18J 18K 18L 18M 18N 18P " +
             "19F 19G 19H 19J 19K 19L 19M 19N 19P 20F 20G 20H 20J 20K 20L 20M 20N 20P " +
             "21F 21G 21H 21J 21K 21L 21M 21N 21P 22F 22G 22H 22J 22K 22L 22M 22N 22P " +
