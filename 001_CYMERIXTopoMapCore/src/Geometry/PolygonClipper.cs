@@ -17,9 +17,9 @@ namespace CYMERIX.TopoMap.Core.Geometry {
             List<Point2D> polygon = PolygonMath.SignedArea(ring) < 0 ? ring.Reverse().ToList() : ring.ToList();
             // The left, right, bottom and top half-planes are clipped in turn; a null from any
             // stage passes through the rest and selects the Clipper2 fallback.
-            List<List<Point2D>>? clipped = ClipSuccessiveHalfPlanes(new List<List<Point2D>> { polygon },
-                                                                     p => p.X - minX, p => p.Y);
-            return ClipSuccessiveHalfPlanes(ClipSuccessiveHalfPlanes(ClipSuccessiveHalfPlanes(clipped,
+            List<List<Point2D>>? clipped = ClipToHalfPlane(new List<List<Point2D>> { polygon },
+                                                            p => p.X - minX, p => p.Y);
+            return ClipToHalfPlane(ClipToHalfPlane(ClipToHalfPlane(clipped,
                     p => maxX - p.X, p => p.Y), p => p.Y - minY, p => p.X), p => maxY - p.Y, p => p.X) ??
                 IntersectWithClipper(polygon, minX, minY, maxX, maxY);
         }
@@ -58,11 +58,11 @@ namespace CYMERIX.TopoMap.Core.Geometry {
         }
 
         /// <summary>Clips each ring in turn against one half-plane.</summary>
-        private static List<List<Point2D>>? ClipSuccessiveHalfPlanes(List<List<Point2D>>? rings, Func<Point2D, double> axis, Func<Point2D, double> bound) {
+        private static List<List<Point2D>>? ClipToHalfPlane(List<List<Point2D>>? rings, Func<Point2D, double> amount, Func<Point2D, double> position) {
             if (rings == null) { return null; }
             List<List<Point2D>> result = new List<List<Point2D>>();
             foreach (List<Point2D> ring in rings) {
-                List<List<Point2D>>? clipped = ClipSuccessiveHalfPlanes(ring, axis, bound);
+                List<List<Point2D>>? clipped = ClipToHalfPlane(ring, amount, position);
                 if (clipped == null) { return null; }
                 result.AddRange(clipped);
             }
@@ -73,7 +73,7 @@ namespace CYMERIX.TopoMap.Core.Geometry {
         /// Keeps the part of a ring where the amount is positive, joining the pieces along the boundary
         /// in the order given by the position along it.
         /// </summary>
-        private static List<List<Point2D>>? ClipSuccessiveHalfPlanes(List<Point2D> ring, Func<Point2D, double> amount, Func<Point2D, double> upper) {
+        private static List<List<Point2D>>? ClipToHalfPlane(List<Point2D> ring, Func<Point2D, double> amount, Func<Point2D, double> position) {
             int count = ring.Count;
             double[] value = new double[count];
             bool positive = false, negative = false;
@@ -120,8 +120,8 @@ namespace CYMERIX.TopoMap.Core.Geometry {
             // along it lets adjacent ends be joined along the boundary.
             List<(double Position, int Half, bool Opening)> events = new List<(double, int, bool)>();
             for (int index = 0; index < halves.Count; index++) {
-                events.Add((upper(halves[index][0]), index, true));
-                events.Add((upper(halves[index][halves[index].Count - 1]), index, false));
+                events.Add((position(halves[index][0]), index, true));
+                events.Add((position(halves[index][halves[index].Count - 1]), index, false));
             }
             events.Sort((x, y) => x.Position.CompareTo(y.Position));
 
@@ -157,8 +157,8 @@ namespace CYMERIX.TopoMap.Core.Geometry {
         /// <summary>The point where the segment crosses the threshold.</summary>
         private static Point2D Crossing(Point2D a, Point2D b, double valueA, double valueB) {
             // Linear interpolation: values 2 and -6 give 2 / 8 = 0.25 of the way from a to b.
-            double amountAt = valueA / (valueA - valueB);
-            return new Point2D(a.X + amountAt * (b.X - a.X), a.Y + amountAt * (b.Y - a.Y));
+            double fraction = valueA / (valueA - valueB);
+            return new Point2D(a.X + fraction * (b.X - a.X), a.Y + fraction * (b.Y - a.Y));
         }
 
         /// <summary>Snaps a value lying within 0.001 of either boundary onto that boundary; any other value is returned unchanged.</summary>
