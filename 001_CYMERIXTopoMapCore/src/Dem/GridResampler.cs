@@ -72,14 +72,14 @@ public static class GridResampler
                 double northing = layout.NorthingOf(row);
                 // Row-major layout: node (column, row) lives at row * columns + column, so rows
                 // written by different threads never overlap.
-                long base_ = (long)row * (long)columns;
+                long rowStart = (long)row * columns;
                 for (int column = 0; column < columns; column++)
                 {
                     double easting = layout.EastingOf(column);
                     // For a source in the same UTM zone, the two outputs hold easting and
                     // northing, not degrees. They are always the source's own coordinates, which
                     // is what Sample expects.
-                    ToGeographicCoordinate(source, zone, easting, northing,
+                    ToSourceCoordinate(source, zone, easting, northing,
                         out double longitude, out double latitude);
                     float value = Sample(source, longitude, latitude, out bool outside);
                     // Only nodes outside the raster are counted. A node inside the raster whose
@@ -88,7 +88,7 @@ public static class GridResampler
                     {
                         partial++;
                     }
-                    values[base_ + column] = value;
+                    values[rowStart + column] = value;
                 }
                 return partial;
             },
@@ -158,7 +158,7 @@ public static class GridResampler
     /// transformar si la fuente ya está en esa zona, a geográficas si la fuente es
     /// geográfica, y a la zona UTM de la fuente en otro caso.
     /// </summary>
-    private static void ToGeographicCoordinate(
+    private static void ToSourceCoordinate(
         ElevationGrid source, UtmZone target, double easting, double northing,
         out double longitude, out double latitude)
     {
