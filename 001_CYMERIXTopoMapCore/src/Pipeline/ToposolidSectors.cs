@@ -87,18 +87,17 @@ namespace CYMERIX.TopoMap.Core.Pipeline
       }
 
       /// <summary>
-      /// Splits the intervals into evenly rounded cuts. The step is raised so that no piece spans
-      /// more than quads*1.25 intervals. For example, 99 intervals with quads 10 gives step 10 and
-      /// edges 0, 10, 20, up to 99.
+      /// Splits the intervals into evenly rounded cuts. The piece count is raised so that no piece
+      /// spans more than quads*1.25 intervals. For example, 99 intervals with quads 10 gives 10
+      /// pieces and edges 0, 10, 20, up to 99.
       /// </summary>
       private static int[] EdgesFor(int intervals, int quads)
       {
-          // Despite its name, step is the number of pieces, not their width.
-          int step = Math.Max(1, (int)Math.Round(intervals / (double)quads));
-          step = Math.Max(step, (int)Math.Ceiling(intervals / (quads * 1.25)));
-          var value = new int[step + 1];
-          for (int i = 0; i <= step; i++) value[i] = (int)Math.Round(intervals * (double)i / step);
-          return value;
+          int pieces = Math.Max(1, (int)Math.Round(intervals / (double)quads));
+          pieces = Math.Max(pieces, (int)Math.Ceiling(intervals / (quads * 1.25)));
+          var edges = new int[pieces + 1];
+          for (int i = 0; i <= pieces; i++) edges[i] = (int)Math.Round(intervals * (double)i / pieces);
+          return edges;
       }
 
       private static void AddRectangle(List<ToposolidSector> sectors, ElevationGrid grid, bool[] mask, int col, int row, int c0, int c1, int r0, int r1)
