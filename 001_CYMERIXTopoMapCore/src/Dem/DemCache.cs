@@ -115,7 +115,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         /// </summary>
         public long DownloadsSize()
         {
-			return Downloads().Sum(delegate(FileInfo file) { return file.Length; });
+			return Downloads().Sum(file => file.Length);
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         public static DemSource Find(string code)
         {
             // Returns null for an unknown code; matching ignores case.
-            return All.FirstOrDefault(delegate(DemSource s) { return string.Equals(s.Code, code, System.StringComparison.OrdinalIgnoreCase); });
+            return All.FirstOrDefault(s => string.Equals(s.Code, code, System.StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace CYMERIX.TopoMap.Core.Dem
 		public static IEnumerable<DemSource> Covering(GeoBounds bounds)
 		{
 			// Lazily evaluated; each enumeration rechecks coverage against every catalog entry.
-			return All.Where(delegate(DemSource s) { return s.CheckCoverage(bounds) == CoverageStatus.Full; });
+			return All.Where(s => s.CheckCoverage(bounds) == CoverageStatus.Full);
 		}
     }
 }

@@ -31,12 +31,12 @@ namespace CYMERIX.TopoMap.Core.Dem
 
             ElevationGrid first = parts[0];
             // The finest cell size among the parts sets the mosaic resolution.
-            double cellW = parts.Min(delegate(ElevationGrid d) { return d.CellWidth; });
-            double cellH = parts.Min(delegate(ElevationGrid d) { return d.CellHeight; });
-            double west = parts.Min(delegate(ElevationGrid d) { return d.West; });
-            double east = parts.Max(delegate(ElevationGrid d) { return d.East; });
-            double north = parts.Max(delegate(ElevationGrid d) { return d.North; });
-            double south = parts.Min(delegate(ElevationGrid d) { return d.South; });
+            double cellW = parts.Min(d => d.CellWidth);
+            double cellH = parts.Min(d => d.CellHeight);
+            double west = parts.Min(d => d.West);
+            double east = parts.Max(d => d.East);
+            double north = parts.Max(d => d.North);
+            double south = parts.Min(d => d.South);
 
             // Align to the grid (origin: west edge / north edge + whole multiples of the cell height/width).
             west = first.OriginX + Math.Floor((west - first.OriginX) / cellW + 0.001) * cellW;
@@ -87,7 +87,7 @@ namespace CYMERIX.TopoMap.Core.Dem
                 VerticalCrsEpsg = first.VerticalCrsEpsg
             };
             // Parça uyarıları (ör. EGM96'ya göre) haritaya/loga ulaşsın; Distinct ile yinelenmesin.
-            foreach (string note in parts.SelectMany(delegate(ElevationGrid d) { return d.Warnings; }).Distinct())
+            foreach (string note in parts.SelectMany(d => d.Warnings).Distinct())
             {
                 mosaic.Warnings.Add(note);
             }

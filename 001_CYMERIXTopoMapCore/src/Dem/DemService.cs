@@ -46,7 +46,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         /// one DirectDemClient (HttpClient) across the whole process, not one HttpClient per
         /// manager.</summary>
         private static readonly Lazy<DirectDemClient> SharedDirect =
-            new Lazy<DirectDemClient>(delegate { return new DirectDemClient(); });
+            new Lazy<DirectDemClient>(() => new DirectDemClient());
 
         public DemRepository(OpenTopographyClient client, DemCache cache, DirectDemClient direct = null)
         {
