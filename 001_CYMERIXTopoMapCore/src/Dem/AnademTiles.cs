@@ -25,7 +25,7 @@ public sealed class AnademTiles : IDemTileSet
     /// <summary>
     /// A 6° zone, clamped to 1–60. Example: lon 18 → (198/6)+1 = zone 34.
     /// </summary>
-    internal static int Col(double lon) => Math.Max(1, Math.Min(60, (int)Math.Floor((lon + 180) / 6) + 1));
+    internal static int Col(double lon) => Math.Max(UtmZone.MinNumber, Math.Min(UtmZone.MaxNumber, (int)Math.Floor((lon + 180) / 6) + 1));
     /// <summary>
     /// An 8° band starting at −80°, clamped to the letter range. Example: lat −20 → index 7 → 'K'.
     /// </summary>

@@ -219,7 +219,7 @@ namespace CYMERIX.TopoMap.Core.Geo
             GeoPoint geo = CoordinateTransformer.ToGeographic(new UtmPoint(easting, northing, zone));
             // A grid value can be inside the easting and northing limits and still invert to a
             // latitude outside the band where UTM applies.
-            if (geo.Latitude < -80.0 || geo.Latitude > 84.0)
+            if (geo.Latitude < UtmZone.MinLatitude || geo.Latitude > UtmZone.MaxLatitude)
             {
                 row.Error = "coordinate is outside the UTM validity range (80°S-84°N)";
                 return;

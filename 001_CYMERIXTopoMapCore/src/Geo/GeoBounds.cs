@@ -52,7 +52,7 @@ namespace CYMERIX.TopoMap.Core.Geo
 
             // This is an error rather than an exception, so the bounds can still be built and
             // shown when they lie past the UTM band.
-            if (South < -80 || North > 84)
+            if (South < UtmZone.MinLatitude || North > UtmZone.MaxLatitude)
                 errors.Add("Bounds exceed the UTM validity range (80°S - 84°N).");
 
             return errors;

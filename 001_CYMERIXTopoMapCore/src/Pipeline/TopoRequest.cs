@@ -37,7 +37,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         public bool GenerateContours { get; set; } = true;
 
         /// <summary>Nombre maximal de points exportés (M-1.2 / T-1.11.1).</summary>
-        public int MaxPoints { get; set; } = 10000;
+        public int MaxPoints { get; set; } = GridEstimator.DefaultMaxPoints;
 
         /// <summary>Surface maximale du polygone en hectares (M-1.2) ; <c>null</c> = pas de plafond.</summary>
         public double? MaxAreaHectares { get; set; }
