@@ -68,16 +68,16 @@ namespace CYMERIX.TopoMap.Core.Context
             var clip = new PathsD { ToShape(area, origin) };
             // Overlapping road ribbons are merged before the clip and again after it, then
             // simplified with a 0.1 m tolerance.
-            var roadPaths = Slivers(Clipper.SimplifyPaths(Clipper.Intersect(Slivers(vehicle), clip, FillRule.NonZero, 3), SimplifyTolerance, true));
+            var roadPaths = Slivers(Clipper.SimplifyPaths(Clipper.Intersect(Slivers(vehicle), clip, FillRule.NonZero, Precision), SimplifyTolerance, true));
             layout.Roads = ToStreets(roadPaths, origin);
             if (sidewalks && walk.Count > 0)
             {
                 // Il marciapiede non invade la sede: si toglie la sede allargata di 2 cm.
-                var seat = Clipper.InflatePaths(roadPaths, 0.02, JoinType.Miter, EndType.Polygon, 2.0, 3);
+                var seat = Clipper.InflatePaths(roadPaths, SeatGap, JoinType.Miter, EndType.Polygon, 2.0, Precision);
                 // Walk ribbons are merged and simplified before the widened road seat is cut out,
                 // so a sidewalk never overlaps the road.
-                var inner = Clipper.Difference(Clipper.SimplifyPaths(Slivers(walk), SimplifyTolerance, true), seat, FillRule.NonZero, 3);
-                layout.Sidewalks = ToStreets(Clipper.Intersect(inner, clip, FillRule.NonZero, 3), origin);
+                var inner = Clipper.Difference(Clipper.SimplifyPaths(Slivers(walk), SimplifyTolerance, true), seat, FillRule.NonZero, Precision);
+                layout.Sidewalks = ToStreets(Clipper.Intersect(inner, clip, FillRule.NonZero, Precision), origin);
             }
             return layout;
         }
@@ -98,10 +98,10 @@ namespace CYMERIX.TopoMap.Core.Context
             var clip = new PathsD { ToShape(ring, origin) };
             // A negative offset shrinks the perimeter, so the cut stays inset from the boundary
             // edge.
-            if (inset > 0) clip = Clipper.InflatePaths(clip, -inset, JoinType.Miter, EndType.Polygon, 2.0, 3); // taglio franco al bordo
+            if (inset > 0) clip = Clipper.InflatePaths(clip, -inset, JoinType.Miter, EndType.Polygon, 2.0, Precision); // taglio franco al bordo
             // EvenOdd treats hole rings added as plain subjects as holes in the outer ring that
             // holds them.
-            var inside = Clipper.Intersect(subs, clip, FillRule.EvenOdd, 3);
+            var inside = Clipper.Intersect(subs, clip, FillRule.EvenOdd, Precision);
             if (tile <= 0) return ToStreets(Sanitize(inside), origin, dropInvalid);
             var b = Clipper.GetBounds(inside);
             var outp = new List<StreetRegion>();
@@ -115,17 +115,17 @@ namespace CYMERIX.TopoMap.Core.Context
                     var eps = 0.01;  // margine di 1 cm per lato
                     var t = new PathsD { new PathD { new PointD(x + eps, y + eps), new PointD(x + tile - eps, y + eps),
                                                      new PointD(x + tile - eps, y + tile - eps), new PointD(x + eps, y + tile - eps) } };
-                    outp.AddRange(ToStreets(Sanitize(Clipper.Intersect(inside, t, FillRule.NonZero, 3)), origin, dropInvalid));
+                    outp.AddRange(ToStreets(Sanitize(Clipper.Intersect(inside, t, FillRule.NonZero, Precision)), origin, dropInvalid));
                 }
             return outp;
         }
 
         /// <summary>Doppio inflate di segno opposto: toglie le schegge più sottili di 4 cm e arretra il bordo di 1 cm.</summary>
         private static PathsD Sanitize(PathsD d) =>
-            Clipper.InflatePaths(Clipper.InflatePaths(d, -0.02, JoinType.Miter, EndType.Polygon, 2.0, 3), 0.01, JoinType.Miter, EndType.Polygon, 2.0, 3);
+            Clipper.InflatePaths(Clipper.InflatePaths(d, -ShrinkGap, JoinType.Miter, EndType.Polygon, 2.0, Precision), 0.01, JoinType.Miter, EndType.Polygon, 2.0, Precision);
 
         /// <summary>Unisce i nastri sovrapposti in un'unica area.</summary>
-        private static PathsD Slivers(PathsD d) => Clipper.Union(d, new PathsD(), FillRule.NonZero, 3);
+        private static PathsD Slivers(PathsD d) => Clipper.Union(d, new PathsD(), FillRule.NonZero, Precision);
 
         // Nastro attorno alla linea d'asse: l'offset lavora in interi al millimetro.
         private static PathsD Ribbon(PathD centerline, double half, bool loop)
@@ -191,7 +191,7 @@ namespace CYMERIX.TopoMap.Core.Context
         private static List<StreetRegion> ToStreets(PathsD shape, Point2D origin, bool dropFused = false)
         {
             var tree = new PolyTreeD();
-            var clipper = new ClipperD(3);
+            var clipper = new ClipperD(Precision);
             clipper.AddSubject(shape);
             // Running a union into a PolyTree gives the nesting of outer rings and holes that
             // ReadTree walks.
@@ -216,7 +216,7 @@ namespace CYMERIX.TopoMap.Core.Context
                 {
                     var hole = child[h];
                     var holeArea = Math.Abs(Clipper.Area(hole.Polygon));
-                    if (holeArea >= 1.0)
+                    if (holeArea >= MinArea)
                     {
                         street.Holes.Add(ToShape(hole.Polygon, origin, false));
                         area -= holeArea;
@@ -226,7 +226,7 @@ namespace CYMERIX.TopoMap.Core.Context
                 }
                 street.Area = area;
                 // Regions whose net area is under 1 m² are dropped.
-                if (area >= 1.0 && street.Outer.Count >= 3) streets.Add(street);
+                if (area >= MinArea && street.Outer.Count >= 3) streets.Add(street);
             }
         }
     }
