@@ -68,7 +68,7 @@ namespace CYMERIX.TopoMap.Core.Context
             var clip = new PathsD { ToShape(area, origin) };
             // Overlapping road ribbons are merged before the clip and again after it, then
             // simplified with a 0.1 m tolerance.
-            var roadPaths = Slivers(Clipper.SimplifyPaths(Clipper.Intersect(Slivers(vehicle), clip, FillRule.NonZero, Precision), SimplifyTolerance, true));
+            var roadPaths = MergeRibbons(Clipper.SimplifyPaths(Clipper.Intersect(MergeRibbons(vehicle), clip, FillRule.NonZero, Precision), SimplifyTolerance, true));
             layout.Roads = ToStreets(roadPaths, origin);
             if (sidewalks && walk.Count > 0)
             {
@@ -76,7 +76,7 @@ namespace CYMERIX.TopoMap.Core.Context
                 var seat = Clipper.InflatePaths(roadPaths, SeatGap, JoinType.Miter, EndType.Polygon, 2.0, Precision);
                 // Walk ribbons are merged and simplified before the widened road seat is cut out,
                 // so a sidewalk never overlaps the road.
-                var inner = Clipper.Difference(Clipper.SimplifyPaths(Slivers(walk), SimplifyTolerance, true), seat, FillRule.NonZero, Precision);
+                var inner = Clipper.Difference(Clipper.SimplifyPaths(MergeRibbons(walk), SimplifyTolerance, true), seat, FillRule.NonZero, Precision);
                 layout.Sidewalks = ToStreets(Clipper.Intersect(inner, clip, FillRule.NonZero, Precision), origin);
             }
             return layout;
@@ -125,7 +125,7 @@ namespace CYMERIX.TopoMap.Core.Context
             Clipper.InflatePaths(Clipper.InflatePaths(d, -ShrinkGap, JoinType.Miter, EndType.Polygon, 2.0, Precision), 0.01, JoinType.Miter, EndType.Polygon, 2.0, Precision);
 
         /// <summary>Unisce i nastri sovrapposti in un'unica area.</summary>
-        private static PathsD Slivers(PathsD d) => Clipper.Union(d, new PathsD(), FillRule.NonZero, Precision);
+        private static PathsD MergeRibbons(PathsD d) => Clipper.Union(d, new PathsD(), FillRule.NonZero, Precision);
 
         // Nastro attorno alla linea d'asse: l'offset lavora in interi al millimetro.
         private static PathsD Ribbon(PathD centerline, double half, bool loop)
