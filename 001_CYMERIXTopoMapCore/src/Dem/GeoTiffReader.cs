@@ -340,7 +340,7 @@ namespace CYMERIX.TopoMap.Core.Dem
                         for (int tx = tileLeft; tx < left + cols; tx += w)
                         {
                             int t = tif.ComputeTile(tx, ty, 0, 0);
-                            if (t < offsets.Length && !IsLocalOnlyTile(t, offsets, counts))
+                            if (t < offsets.Length && !IsMissingTile(t, offsets, counts))
                                 spans.Add(new System.Collections.Generic.KeyValuePair<long, long>(offsets[t], counts[t]));
                         }
                     onSpans(spans);
@@ -351,7 +351,7 @@ namespace CYMERIX.TopoMap.Core.Dem
                     {
                         // A tile with a zero offset or zero byte count is never read, and all of
                         // its cells become NaN.
-                        bool noTile = IsLocalOnlyTile(tif.ComputeTile(tx, ty, 0, 0), offsets, counts);
+                        bool noTile = IsMissingTile(tif.ComputeTile(tx, ty, 0, 0), offsets, counts);
                         if (!noTile && tif.ReadTile(buf, 0, tx, ty, 0, 0) < 0)
                             throw ReadFailure(name, errors);
                         // Tiles at the right and bottom edges can extend past the image. The row
@@ -388,7 +388,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         }
 
         /// <summary>Tile ausente no arquivo: offset ou contagem de bytes zero; suas células viram nodata.</summary>
-        private static bool IsLocalOnlyTile(int tile, long[]? offsets, long[]? counts)
+        private static bool IsMissingTile(int tile, long[]? offsets, long[]? counts)
             => offsets is not null && counts is not null && tile < counts.Length && (counts[tile] == 0 || offsets[tile] == 0);
 
         private static long[]? QueryLongs(Tiff tif, TiffTag tag)
