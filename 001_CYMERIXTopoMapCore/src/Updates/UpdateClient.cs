@@ -49,10 +49,10 @@ namespace CYMERIX.TopoMap.Core.Updates
                             HttpDiagnostics.Inspect(response);
                             if (!response.IsSuccessStatusCode) return null;
 
-                            string cadena = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                            string feed = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                             // The feed is verified with default keys, and a bad feed throws
                             // UpdateException, which the catch below turns into null.
-                            UpdateManifest manifest = UpdateFeed.Read(cadena);
+                            UpdateManifest manifest = UpdateFeed.Read(feed);
                             // An equal or older version gives null, so the caller only sees real
                             // updates.
                             return UpdateFeed.IsNewer(manifest.Version, UpdateFeed.CurrentVersion) ? manifest : null;
