@@ -33,8 +33,8 @@ public static class BuildingPlanner
         if (footprints == null) throw new ArgumentNullException(nameof(footprints));
         if (area == null || area.Count < 3) throw new ArgumentException("L’aire du modèle doit comporter au moins trois sommets.", nameof(area));
 
-        var result_list = new List<BuildingPrism>();
-        int skipped_no_terrain = 0;
+        var prisms = new List<BuildingPrism>();
+        int skippedNoTerrain = 0;
 
         foreach (BuildingFootprint footprint in footprints)
         {
@@ -46,8 +46,8 @@ public static class BuildingPlanner
             Point2D centre = Centroid(outer);
             if (!PolygonMath.Contains(area, centre.X, centre.Y)) continue;
 
-            double ground_at_centre = ElevationAt(terrain, outer, centre);
-            if (double.IsNaN(ground_at_centre)) { skipped_no_terrain++; continue; }
+            double groundAtCentre = ElevationAt(terrain, outer, centre);
+            if (double.IsNaN(groundAtCentre)) { skippedNoTerrain++; continue; }
 
             // Only the estimated height is clamped to 2–600 m. A measured height is used as given.
             double height = footprint.IsEstimated
@@ -58,9 +58,9 @@ public static class BuildingPlanner
             {
                 Id = footprint.Id,
                 Name = footprint.Name,
-                Outer = Orient(outer, counter_clockwise: true),
-                Base = ground_at_centre - Embed,
-                Top = ground_at_centre + height,
+                Outer = Orient(outer, counterClockwise: true),
+                Base = groundAtCentre - Embed,
+                Top = groundAtCentre + height,
                 Height = height,
                 Source = footprint.Source,
                 Levels = footprint.Levels,
@@ -72,28 +72,28 @@ public static class BuildingPlanner
                 // A hole is kept only if every vertex lies inside the outer ring. A degenerate or
                 // outlying hole is silently dropped.
                 if (inner != null && inner.All(p => PolygonMath.Contains(outer, p.X, p.Y)))
-                    prism.Holes.Add(Orient(inner, counter_clockwise: false));
+                    prism.Holes.Add(Orient(inner, counterClockwise: false));
             }
-            result_list.Add(prism);
+            prisms.Add(prism);
         }
 
-        if (skipped_no_terrain > 0 && warnings != null)
-            warnings.Add(skipped_no_terrain + (skipped_no_terrain == 1
+        if (skippedNoTerrain > 0 && warnings != null)
+            warnings.Add(skippedNoTerrain + (skippedNoTerrain == 1
                 ? " bâtiment écarté : aucun terrain sous son emprise (hors couverture du MNT)."
                 : " bâtiments écartés : aucun terrain sous leur emprise (hors couverture du MNT)."));
 
         // Cap the count for performance — the largest footprints first.
-        if (result_list.Count > MaxBuildings)
+        if (prisms.Count > MaxBuildings)
         {
             // The warning is added before trimming so it reports the full count.
             if (warnings != null)
                 warnings.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture,
                     "Les {0} bâtiments du périmètre ont été limités aux {1} plus grands pour rester exploitable.",
-                    result_list.Count, MaxBuildings));
+                    prisms.Count, MaxBuildings));
             // OrderByDescending is stable, so footprints of equal area keep their input order.
-            result_list = result_list.OrderByDescending(b => b.FootprintArea).Take(MaxBuildings).ToList();
+            prisms = prisms.OrderByDescending(b => b.FootprintArea).Take(MaxBuildings).ToList();
         }
-        return result_list;
+        return prisms;
     }
 
     // ---------------------------------------------------------------------------------------------
@@ -157,12 +157,12 @@ public static class BuildingPlanner
     }
 
     /// <summary>Orients the ring counter-clockwise or clockwise as requested.</summary>
-    private static List<Point2D> Orient(List<Point2D> ring, bool counter_clockwise)
+    private static List<Point2D> Orient(List<Point2D> ring, bool counterClockwise)
     {
-        bool is_ccw = PolygonMath.SignedArea(ring) > 0;
+        bool isCcw = PolygonMath.SignedArea(ring) > 0;
         // Returns the same list instance when the orientation already matches, and a reversed copy
         // otherwise.
-        if (is_ccw == counter_clockwise) return ring;
+        if (isCcw == counterClockwise) return ring;
         var reversed = new List<Point2D>(ring);
         reversed.Reverse();
         return reversed;
