@@ -51,7 +51,7 @@ public static class BuildingPlanner
 
             // Only the estimated height is clamped to 2–600 m. A measured height is used as given.
             double height = footprint.IsEstimated
-                ? Math.Max(2.0, Math.Min(600.0, estimatedHeight))
+                ? Math.Max(BuildingHeights.MinHeight, Math.Min(BuildingHeights.MaxHeight, estimatedHeight))
                 : footprint.Height;
 
             var prism = new BuildingPrism
