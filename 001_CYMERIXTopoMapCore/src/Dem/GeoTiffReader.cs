@@ -7,7 +7,7 @@ using CYMERIX.TopoMap.Core.Geo;
 namespace CYMERIX.TopoMap.Core.Dem
 {
     /// <summary>
-    /// Lê MDT em GeoTIFF (FR-DEM-006). Aceita banda única com amostras int8/16/32, uint8/16/32 e
+    /// Lê MDT em GeoTIFF. Aceita banda única com amostras int8/16/32, uint8/16/32 e
     /// float32/float64 (<c>SampleFormat</c>: UInt=1, Int=2, IEEEFP=3), em faixas ou tiles.
     ///
     /// Sistemas de referência: geográficos e projetados resolvidos pelo código EPSG das chaves
@@ -18,11 +18,11 @@ namespace CYMERIX.TopoMap.Core.Dem
     /// <c>ModelTransformationTag</c> (sem rotação). Em PixelIsPoint a origem é deslocada de meio
     /// pixel para o canto superior esquerdo.
     ///
-    /// Nodata (FR-DEM-007): NODATA_VALUE do GDAL quando presente; células com esse valor viram NaN.
+    /// Nodata: NODATA_VALUE do GDAL quando presente; células com esse valor viram NaN.
     /// </summary>
     public static class GeoTiffReader
     {
-        /// <summary>Limite de células aceito na criação da malha (UX-005: "MDT grande demais") — acima disso, rejeição limpa, não um crash por memória.</summary>
+        /// <summary>Limite de células aceito na criação da malha ("MDT grande demais") — acima disso, rejeição limpa, não um crash por memória.</summary>
         public const long MaxCells = 60_000_000L;
 
         // Tags TIFF
@@ -52,7 +52,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         /// <summary>Trava de thread ao redor da configuração do LibTiff.NET (estática por design da lib).</summary>
         private static readonly object s_tiffLock = new();
 
-        /// <summary>Lê o MDT GeoTIFF no caminho dado. Idempotente e livre de estado (NFR-MANUT-002).</summary>
+        /// <summary>Lê o MDT GeoTIFF no caminho dado. Idempotente e livre de estado.</summary>
         public static ElevationGrid Read(string path)
         {
             if (string.IsNullOrWhiteSpace(path)) throw new ArgumentException(DemStrings.MdtPathNull, nameof(path));
@@ -192,9 +192,9 @@ namespace CYMERIX.TopoMap.Core.Dem
             var grid = new ElevationGrid(readCols, readRows, values, crs,
                 originX + readLeft * widthPixel, originTop - readTop * heightPixel, widthPixel, heightPixel);
 
-            // FR-DEM-006: CRS vertical ausente, nulo ou desconhecido (32767) não é informado na malha.
+            // CRS vertical ausente, nulo ou desconhecido (32767) não é informado na malha.
             if (keys.TryGet(KeyVerticalCRS, out int vertCode) && vertCode > 0 && vertCode != UnknownCode)
-                grid.VerticalCrsEpsg = vertCode; // metadado informativo (FR-DEM-009)
+                grid.VerticalCrsEpsg = vertCode; // metadado informativo
 
             if (crs.IsSirgas) grid.Warnings.Add(DemStrings.SirgasWarning);
             if (crs.IsNad83) grid.Warnings.Add(DemStrings.Nad83Warning);
@@ -282,7 +282,7 @@ namespace CYMERIX.TopoMap.Core.Dem
 
             if (keys.TryGet(KeyRasterType, out int rasterType) && rasterType == PixelIsPoint)
             {
-                // Referencial do motor = nós (FR-DEM-016): os nós são as quinas dos pixels. O ModelTiepoint é o centro do pixel (0,0) nesse caso; deslocar meio pixel para a origem (canto superior esquerdo).
+                // Referencial do motor = nós: os nós são as quinas dos pixels. O ModelTiepoint é o centro do pixel (0,0) nesse caso; deslocar meio pixel para a origem (canto superior esquerdo).
                 originX -= widthPixel / 2.0;
                 originTop += heightPixel / 2.0;
             }
@@ -423,7 +423,7 @@ namespace CYMERIX.TopoMap.Core.Dem
         // Decodificação de amostras
         // ------------------------------------------------------------------
 
-        /// <summary>Valor da amostra como float32; nodata do GDAL → NaN (FR-DEM-002/007).</summary>
+        /// <summary>Valor da amostra como float32; nodata do GDAL → NaN.</summary>
         private static float ToFloat(double v, ref DecodeContext ctx)
         {
             float f = (float)v;

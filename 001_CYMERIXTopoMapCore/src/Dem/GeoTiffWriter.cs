@@ -8,7 +8,7 @@ namespace CYMERIX.TopoMap.Core.Dem
     /// Emite um GeoTIFF a partir de uma malha do motor em memória. Banda única de ponto flutuante
     /// de 32 bits (SampleFormat=3, IEEEFP) em WGS 84 geográfico (EPSG:4326), GTRasterType = 1
     /// (PixelIsArea): o canto superior esquerdo do pixel (0,0) coincide com a origem da malha.
-    /// Nó <i>nodata</i> (FR-DEM-007) é gravado como <c>NaN</c>.
+    /// Nó <i>nodata</i> é gravado como <c>NaN</c>.
     /// </summary>
     public static class GeoTiffWriter
     {
@@ -74,7 +74,7 @@ namespace CYMERIX.TopoMap.Core.Dem
             };
             tif.SetField((TiffTag)TagGeoKeyDirectory, directory.Length, directory);
 
-            var pixels = grid.RawValues; // NaN = nodata (FR-DEM-007)
+            var pixels = grid.RawValues; // NaN = nodata
             // One scanline holds Columns float32 values. BlockCopy takes a byte offset, so row y
             // starts at y·Columns·4 bytes.
             var buffer = new byte[grid.Columns * sizeof(float)];

@@ -3,7 +3,7 @@ using CYMERIX.TopoMap.Core.Geo;
 
 namespace CYMERIX.TopoMap.Core.Dem
 {
-    /// <summary>Resultado da reamostragem de uma malha nativa para o layout dos quadrantes DSG (FR-DEM-017).</summary>
+    /// <summary>Resultado da reamostragem de uma malha nativa para o layout dos quadrantes DSG.</summary>
     public sealed class ResampleResult
     {
         public ResampleResult(ElevationGrid grid, UtmGridLayout layout, long nodesOutsideSource)

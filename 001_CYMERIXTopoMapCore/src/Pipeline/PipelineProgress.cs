@@ -1,6 +1,6 @@
 namespace CYMERIX.TopoMap.Core.Pipeline
 {
-    /// <summary>Avancement de la chaîne de génération (T-1.8.5).</summary>
+    /// <summary>Avancement de la chaîne de génération.</summary>
     public readonly struct PipelineProgress
     {
         /// <summary>
@@ -19,7 +19,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         /// <summary>Avancement global <c>[0.0–1.0]</c>.</summary>
         public double Fraction { get; }
 
-        /// <summary>Message court (langue interface, M-3.1).</summary>
+        /// <summary>Message court (langue interface).</summary>
         public string Message { get; }
     }
 }

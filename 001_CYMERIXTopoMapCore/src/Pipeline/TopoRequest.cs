@@ -6,7 +6,7 @@ using CYMERIX.TopoMap.Core.Geo;
 
 namespace CYMERIX.TopoMap.Core.Pipeline
 {
-    /// <summary>Paramètres complets d'une génération (T-1.8.4).</summary>
+    /// <summary>Paramètres complets d'une génération.</summary>
     public sealed class TopoRequest
     {
         /// <summary>Rectangle WGS84 (mode rectangle).</summary>
@@ -21,7 +21,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         /// <summary>Chemin d'un fichier GeoTIFF déjà téléchargé (priorité sur le réseau).</summary>
         public string LocalFilePath { get; set; }
 
-        /// <summary>Clé API éventuelle (M-1.8).</summary>
+        /// <summary>Clé API éventuelle.</summary>
         public string ApiKey { get; set; }
 
         /// <summary>Zone UTM forcée (sinon dérivée du centre de la zone).</summary>
@@ -36,16 +36,16 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         /// <summary>Générer les isohypses (sinon MNT seul exportable).</summary>
         public bool GenerateContours { get; set; } = true;
 
-        /// <summary>Nombre maximal de points exportés (M-1.2 / T-1.11.1).</summary>
+        /// <summary>Nombre maximal de points exportés.</summary>
         public int MaxPoints { get; set; } = GridEstimator.DefaultMaxPoints;
 
-        /// <summary>Surface maximale du polygone en hectares (M-1.2) ; <c>null</c> = pas de plafond.</summary>
+        /// <summary>Surface maximale du polygone en hectares ; <c>null</c> = pas de plafond.</summary>
         public double? MaxAreaHectares { get; set; }
 
         /// <summary>Le mode fichier local prime sur le réseau.</summary>
         public bool UsesLocalFile => !string.IsNullOrWhiteSpace(LocalFilePath);
 
-        /// <summary>Validation avant démarrage (T-1.8.4) ; liste vide = OK.</summary>
+        /// <summary>Validation avant démarrage ; liste vide = OK.</summary>
         public IReadOnlyList<string> Validate()
         {
             // Errors are collected rather than thrown, so one call reports every problem at once;
@@ -86,7 +86,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         }
     }
 
-    /// <summary>Exception de validation d'une demande (T-1.8.4).</summary>
+    /// <summary>Exception de validation d'une demande.</summary>
     public sealed class TopoValidationException : Exception
     {
         /// <summary>
@@ -96,7 +96,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         public TopoValidationException(string message, Exception inner) : base(message, inner) { }
     }
 
-    /// <summary>Statistiques de contrôle d'une génération (M-1.6).</summary>
+    /// <summary>Statistiques de contrôle d'une génération.</summary>
     public sealed class TopoStatistics
     {
         /// <summary>Altitude minimale du MNT UTM (m).</summary>
@@ -126,11 +126,11 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         /// <summary>Nombre d'isohypses maîtresses.</summary>
         public int MasterContourCount { get; set; }
 
-        /// <summary>Nombre de paliers (M-2.2).</summary>
+        /// <summary>Nombre de paliers.</summary>
         public int LevelCount { get; set; }
     }
 
-    /// <summary>Résultat complet d'une génération (M-1.8.1 — aperçu / export).</summary>
+    /// <summary>Résultat complet d'une génération (aperçu / export).</summary>
     public sealed class TopoResult
     {
         /// <summary>Emprise WGS84 demandée.</summary>
@@ -142,7 +142,7 @@ namespace CYMERIX.TopoMap.Core.Pipeline
         /// <summary>Source MNT utilisée.</summary>
         public DemSource Source { get; set; }
 
-        /// <summary>Fichier MNT source (taille / résolution réelles, M-1.7.3).</summary>
+        /// <summary>Fichier MNT source (taille / résolution réelles).</summary>
         public DemFile DemFile { get; set; }
 
         /// <summary>Chemin du fichier source sur disque.</summary>

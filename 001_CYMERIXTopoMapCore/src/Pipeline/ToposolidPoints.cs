@@ -6,8 +6,8 @@ using CYMERIX.TopoMap.Core.Dem;
 namespace CYMERIX.TopoMap.Core.Pipeline
 {
     /// <summary>
-    /// Extraction des nœuds 3D denses à partir d'une <see cref="TopoResult"/>
-    /// (T-1.7.1) : nœuds UTM des cellules MNT à l'intérieur du polygone, complétés
+    /// Extraction des nœuds 3D denses à partir d'une <see cref="TopoResult"/> :
+    /// nœuds UTM des cellules MNT à l'intérieur du polygone, complétés
     /// par des nœuds le long du polygone.
     /// </summary>
     public static class ToposolidPoints
