@@ -132,7 +132,7 @@ internal static class TerrainBuilder
 
             if (options.NativeContours)
             {
-                context.SetTerrainSource(ContourBuilder3.CreateContours(
+                context.SetTerrainSource(ContourBuilder.CreateContours(
                     document,
                     typeId,
                     options.Contours.Interval,
@@ -215,11 +215,11 @@ internal static class TerrainBuilder
         var physicalToposolids = context.GetToposolids().Where(m => m.IsValidObject).Cast<Element>().ToList();
         if (physicalToposolids.Count > 0)
         {
-            context.SetPrimaryDeltas(ContourBuilder2.BuildContours(
+            context.SetPrimaryDeltas(ContourBuilder.BuildContours(
                 physicalToposolids,
                 SamplePoints(topo.UtmGrid, topo.PolygonUtm, placement)));
             if (context.GetNativeContourData() != null && context.GetNativeContourData().GroupedElementIds.Count > 0)
-                context.SetSecondaryDeltas(ContourBuilder2.BuildContours(
+                context.SetSecondaryDeltas(ContourBuilder.BuildContours(
                     physicalToposolids,
                     SampleExistingPoints(document, context.GetNativeContourData().GroupedElementIds)));
         }

@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace ContourExport;
 
-internal static class ContourBuilder3
+internal static partial class ContourBuilder
 {
     public const string MapTitle = "CYMERIX TopoMap - Curvas del Toposolid";
 

@@ -10,7 +10,7 @@ using CYMERIX.TopoMap.Revit.Builders;
 
 namespace ContourExport;
 
-internal static class ContourBuilder
+internal static partial class ContourBuilder
 {
     public const string ProjectTitle = "CYMERIX TopoMap - Curvas de nivel";
 

@@ -24,7 +24,7 @@ internal sealed class ContourPoint
 }
 
 /// <summary>Measures the built toposolid surfaces under check points.</summary>
-internal static class ContourBuilder2
+internal static partial class ContourBuilder
 {
     public static List<ContourPoint> BuildContours(IEnumerable<Element> elements, IEnumerable<KeyValuePair<string, Point3D>> samples)
     {
