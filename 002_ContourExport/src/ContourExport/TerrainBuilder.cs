@@ -215,11 +215,11 @@ internal static class TerrainBuilder
         var physicalToposolids = context.GetToposolids().Where(m => m.IsValidObject).Cast<Element>().ToList();
         if (physicalToposolids.Count > 0)
         {
-            context.SetPrimaryDeltas(ContourBuilder.BuildContours(
+            context.SetPrimaryDeltas(ContourBuilder.MeasureSurface(
                 physicalToposolids,
                 SamplePoints(topo.UtmGrid, topo.PolygonUtm, placement)));
             if (context.GetNativeContourData() != null && context.GetNativeContourData().GroupedElementIds.Count > 0)
-                context.SetSecondaryDeltas(ContourBuilder.BuildContours(
+                context.SetSecondaryDeltas(ContourBuilder.MeasureSurface(
                     physicalToposolids,
                     SampleExistingPoints(document, context.GetNativeContourData().GroupedElementIds)));
         }
@@ -490,8 +490,8 @@ internal static class TerrainBuilder
         private int contourCount;
         private BuildResult nativeContourData;
         private FailurePreprocessor placementResults;
-        private List<ContourPoint> primaryDeltas;
-        private List<ContourPoint> secondaryDeltas;
+        private List<SurfaceSample> primaryDeltas;
+        private List<SurfaceSample> secondaryDeltas;
         private BuildReport buildingSummary;
         private ContourRequest roadSummary;
         /// <summary>
@@ -548,10 +548,10 @@ internal static class TerrainBuilder
         public void SetNativeContourData(BuildResult value) => nativeContourData = value;
         public FailurePreprocessor GetPlacementResults() => placementResults;
         public void SetPlacementResults(FailurePreprocessor value) => placementResults = value;
-        public List<ContourPoint> GetPrimaryDeltas() => primaryDeltas;
-        public void SetPrimaryDeltas(List<ContourPoint> value) => primaryDeltas = value;
-        public List<ContourPoint> GetSecondaryDeltas() => secondaryDeltas;
-        public void SetSecondaryDeltas(List<ContourPoint> value) => secondaryDeltas = value;
+        public List<SurfaceSample> GetPrimaryDeltas() => primaryDeltas;
+        public void SetPrimaryDeltas(List<SurfaceSample> value) => primaryDeltas = value;
+        public List<SurfaceSample> GetSecondaryDeltas() => secondaryDeltas;
+        public void SetSecondaryDeltas(List<SurfaceSample> value) => secondaryDeltas = value;
         public List<string> GetExportMessages() => exportMessages;
         public BuildReport GetBuildingSummary() => buildingSummary;
         public void SetBuildingSummary(BuildReport value) => buildingSummary = value;
