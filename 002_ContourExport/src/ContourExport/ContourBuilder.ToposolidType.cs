@@ -13,7 +13,7 @@ internal static partial class ContourBuilder
     /// Copies the toposolid type under a name built from the interval and major step, or reuses a
     /// type already named that way, then replaces its contour ranges inside one transaction.
     /// </summary>
-    public static ContourLayerInfo CreateContours(
+    public static ContourTypeResult CreateContours(
         Document document,
         ElementId toposolidTypeId,
         double intervalMeters,
@@ -22,11 +22,11 @@ internal static partial class ContourBuilder
         double maxElevationMeters,
         FailurePreprocessor failurePreprocessor)
     {
-        ContourLayerInfo result = new();
-        result.LayerElementId = toposolidTypeId;
+        ContourTypeResult result = new();
+        result.TypeId = toposolidTypeId;
         ToposolidType baseType = (ToposolidType)document.GetElement(toposolidTypeId);
         string typeName = string.Format(CultureInfo.InvariantCulture, StringTable.GetString92(), baseType.Name, intervalMeters, intervalMeters * majorStepRatio);
-        result.LayerName = typeName;
+        result.TypeName = typeName;
 
         double minimumStepFeet = UnitConverter.MetersToInternal(intervalMeters);
         // A ratio of zero or less is treated as 1, so the major step is never smaller than the
@@ -52,7 +52,7 @@ internal static partial class ContourBuilder
             if (target is null)
             {
                 target = (ToposolidType)baseType.Duplicate(typeName);
-                result.IsMaster = true;
+                result.TypeCreated = true;
             }
 
             ContourSetting contourSetting = target.GetContourSetting();
@@ -77,16 +77,16 @@ internal static partial class ContourBuilder
         }
         catch (Exception ex) when (ex is Autodesk.Revit.Exceptions.ArgumentException or Autodesk.Revit.Exceptions.InvalidOperationException)
         {
-            result.Description = ex.Message;
+            result.Error = ex.Message;
             transaction.RollBack();
             failurePreprocessor.Label = null;
             return result;
         }
 
-        // A commit that does not succeed leaves LayerElementId on the base type.
+        // A commit that does not succeed leaves TypeId on the base type.
         if (transaction.Commit() != TransactionStatus.Committed)
         {
-            result.Description = StringTable.GetString95();
+            result.Error = StringTable.GetString95();
             failurePreprocessor.Label = null;
             return result;
         }
@@ -94,14 +94,14 @@ internal static partial class ContourBuilder
         IList<ContourSettingItem> items = target.GetContourSetting().GetContourSettingItems();
         // Success is read back from the committed type, comparing steps within a tolerance of
         // 0.000001 feet.
-        result.IsHidden = intervalMeters > 0
+        result.ContoursVerified = intervalMeters > 0
             ? items.Any(item => Math.Abs(item.Step - minimumStepFeet) < 0.000001)
               && items.Any(item => Math.Abs(item.Step - majorStepFeet) < 0.000001)
             : items.Count == 0;
 
-        if (result.IsHidden)
+        if (result.ContoursVerified)
         {
-            result.LayerElementId = target.Id;
+            result.TypeId = target.Id;
         }
 
         failurePreprocessor.Label = null;

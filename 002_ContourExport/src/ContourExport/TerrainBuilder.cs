@@ -132,7 +132,7 @@ internal static class TerrainBuilder
 
             if (options.NativeContours)
             {
-                context.SetTerrainSource(ContourBuilder.CreateContours(
+                context.SetContourType(ContourBuilder.CreateContours(
                     document,
                     typeId,
                     options.Contours.Interval,
@@ -140,9 +140,9 @@ internal static class TerrainBuilder
                     placement.ToLocal(0, 0, topo.Statistics.MinElevation).Z,
                     placement.ToLocal(0, 0, topo.Statistics.MaxElevation).Z,
                     context.GetPlacementResults()));
-                // With native contours, the toposolids use the type returned by the contour layer
+                // With native contours, the toposolids use the type returned with the contours set
                 // and not the type chosen in the options.
-                typeId = context.GetTerrainSource().LayerElementId;
+                typeId = context.GetContourType().TypeId;
             }
 
             context.LogStep(StringTable.GetString55(), stopwatch);
@@ -483,7 +483,7 @@ internal static class TerrainBuilder
         private string projectCoordinateSystem;
         private PlacementDeviation elevationSettings;
         private double elevationOffsetMeters;
-        private ContourLayerInfo terrainSource;
+        private ContourTypeResult contourType;
         private IReadOnlyList<ContourLine> contours;
         private string lastError;
         private string modelLabel;
@@ -531,8 +531,8 @@ internal static class TerrainBuilder
         public void SetElevationOffsetMeters(double value) => elevationOffsetMeters = value;
         public List<string> ElementAnnotator() => annotations;
         public List<Toposolid> GetToposolids() => GetSectorData().Subdivisions;
-        public ContourLayerInfo GetTerrainSource() => terrainSource;
-        public void SetTerrainSource(ContourLayerInfo value) => terrainSource = value;
+        public ContourTypeResult GetContourType() => contourType;
+        public void SetContourType(ContourTypeResult value) => contourType = value;
         /// <summary>
         /// Returns the preview contour lines set through SetContours.
         /// </summary>
@@ -592,8 +592,8 @@ internal static class TerrainBuilder
             if (GetProjectCoordinateSystem() != null && !WasRolledBack())
                 lines.Add(StringTable.GetString119() + GetProjectCoordinateSystem());
 
-            if (GetTerrainSource() != null && GetTerrainSource().Description != null)
-                lines.Add(StringTable.GetString120() + GetTerrainSource().Description);
+            if (GetContourType() != null && GetContourType().Error != null)
+                lines.Add(StringTable.GetString120() + GetContourType().Error);
 
             if (GetModelLabel() != null)
                 lines.Add(StringTable.GetString121() + GetModelLabel());
@@ -691,21 +691,21 @@ internal static class TerrainBuilder
             if (sectors.Count == 1 && sectors.Messages.Count > 0)
                 builder.AppendLine(StringTable.GetString152());
 
-            var terrainSource = GetTerrainSource();
-            if (terrainSource != null)
+            var contourType = GetContourType();
+            if (contourType != null)
             {
-                if (terrainSource.Description != null)
+                if (contourType.Error != null)
                 {
-                    builder.AppendLine(StringTable.GetString153() + terrainSource.Description);
+                    builder.AppendLine(StringTable.GetString153() + contourType.Error);
                 }
-                else if (terrainSource.IsHidden)
+                else if (contourType.ContoursVerified)
                 {
                     builder.AppendLine(string.Format(Invariant, StringTable.GetString154(),
-                        contourOptions.Interval, contourOptions.Interval * contourOptions.MasterEvery, terrainSource.LayerName));
+                        contourOptions.Interval, contourOptions.Interval * contourOptions.MasterEvery, contourType.TypeName));
                 }
                 else
                 {
-                    builder.AppendLine(StringTable.GetString155() + terrainSource.LayerName + StringTable.GetString156());
+                    builder.AppendLine(StringTable.GetString155() + contourType.TypeName + StringTable.GetString156());
                 }
             }
 
