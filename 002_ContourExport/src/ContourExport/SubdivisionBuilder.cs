@@ -28,7 +28,7 @@ internal static class SubdivisionBuilder
     public const double ClipDistance = 300d;
 
     /// <summary>Crea las superficies en <paramref name="doc"/>, una transacción por terreno.</summary>
-    public static ContourRequest Generate(
+    public static StreetReport Generate(
         Document doc,
         IReadOnlyList<Toposolid> toposolids,
         IReadOnlyList<IReadOnlyList<Point2D>> siteOutlines,
@@ -36,10 +36,10 @@ internal static class SubdivisionBuilder
         ModelPlacement placement,
         FailurePreprocessor gate)
     {
-        var report = new ContourRequest
+        var report = new StreetReport
         {
-            ProjectName = StringTable.GetString96(),
-            Label = StringTable.GetString97(),
+            AsphaltMaterialName = StringTable.GetString96(),
+            SidewalkMaterialName = StringTable.GetString97(),
         };
         // Nothing to place, so the report carries only the two material names and all counters
         // stay at zero.
@@ -104,30 +104,30 @@ internal static class SubdivisionBuilder
                 // failure processing.
                 var stopwatch = Stopwatch.StartNew();
                 var committed = tx.Commit() == Autodesk.Revit.DB.TransactionStatus.Committed;
-                report.Layers.Add(string.Format(CultureInfo.InvariantCulture,
+                report.SectorTimings.Add(string.Format(CultureInfo.InvariantCulture,
                     StringTable.GetString102(),
                     index + 1,
                     string.Join(StringTable.GetString103(), asphalt.SubdivisionLog.Concat(concrete.SubdivisionLog)),
                     stopwatch.Elapsed.TotalSeconds));
-                TerrainBuilder.GetLogSink()?.Invoke(report.Layers[^1]);
+                TerrainBuilder.GetLogSink()?.Invoke(report.SectorTimings[^1]);
                 // Counts and areas are only added when the commit succeeds; region failures below
                 // are counted either way.
                 if (committed)
                 {
                     // Only subdivisions still valid after failure processing are counted, since
                     // the gate may have deleted some.
-                    report.SheetIndex += asphalt.Subdivisions.Count(t => t.IsValidObject);
-                    report.SheetCount += concrete.Subdivisions.Count(t => t.IsValidObject);
-                    report.MinElevation += asphalt.TotalArea;
-                    report.MaxElevation += concrete.TotalArea;
+                    report.RoadCount += asphalt.Subdivisions.Count(t => t.IsValidObject);
+                    report.SidewalkCount += concrete.Subdivisions.Count(t => t.IsValidObject);
+                    report.RoadArea += asphalt.TotalArea;
+                    report.SidewalkArea += concrete.TotalArea;
                 }
-                report.Precision += asphalt.RegionCount + concrete.RegionCount;
+                report.FailedRegionCount += asphalt.RegionCount + concrete.RegionCount;
                 foreach (var warning in asphalt.RegionDetails.Concat(concrete.RegionDetails))
                 {
                     // Keeps at most six distinct failure details for the whole run.
-                    if (report.Categories.Count < 6 && !report.Categories.Contains(warning))
+                    if (report.FailureDetails.Count < 6 && !report.FailureDetails.Contains(warning))
                     {
-                        report.Categories.Add(warning);
+                        report.FailureDetails.Add(warning);
                     }
                 }
             }

@@ -493,7 +493,7 @@ internal static class TerrainBuilder
         private List<SurfaceSample> primaryDeltas;
         private List<SurfaceSample> secondaryDeltas;
         private BuildReport buildingSummary;
-        private ContourRequest roadSummary;
+        private StreetReport roadSummary;
         /// <summary>
         /// Starts as an empty result so the toposolid count is zero, not null, when creation fails
         /// before sectors are stored.
@@ -555,8 +555,8 @@ internal static class TerrainBuilder
         public List<string> GetExportMessages() => exportMessages;
         public BuildReport GetBuildingSummary() => buildingSummary;
         public void SetBuildingSummary(BuildReport value) => buildingSummary = value;
-        public ContourRequest GetRoadSummary() => roadSummary;
-        public void SetRoadSummary(ContourRequest value) => roadSummary = value;
+        public StreetReport GetRoadSummary() => roadSummary;
+        public void SetRoadSummary(StreetReport value) => roadSummary = value;
         public List<string> GetBuildingWarnings() => buildingWarnings;
 
         /// <summary>
@@ -608,8 +608,8 @@ internal static class TerrainBuilder
                 && (GetBuildingSummary().GetCreated() > 0 || GetBuildingSummary().GetFailedCount() > 0))
                 lines.Add(StringTable.GetString124());
 
-            if (GetRoadSummary() != null && GetRoadSummary().Precision > 0)
-                lines.Add(string.Format(Invariant, StringTable.GetString125(), GetRoadSummary().Precision));
+            if (GetRoadSummary() != null && GetRoadSummary().FailedRegionCount > 0)
+                lines.Add(string.Format(Invariant, StringTable.GetString125(), GetRoadSummary().FailedRegionCount));
 
             // At most five placement errors are listed, followed by a count of the rest; e.g. 8
             // errors give five lines plus "3 more".
@@ -758,28 +758,28 @@ internal static class TerrainBuilder
             var roads = GetRoadSummary();
             if (roads != null)
             {
-                if (roads.SheetIndex + roads.SheetCount == 0 && roads.Precision == 0)
+                if (roads.RoadCount + roads.SidewalkCount == 0 && roads.FailedRegionCount == 0)
                 {
                     builder.AppendLine(StringTable.GetString173());
                 }
                 else
                 {
                     var parts = new List<string>();
-                    if (roads.SheetIndex > 0)
-                        parts.Add(string.Format(Invariant, StringTable.GetString174(), roads.MinElevation, roads.SheetIndex, roads.ProjectName));
-                    if (roads.SheetCount > 0)
-                        parts.Add(string.Format(Invariant, StringTable.GetString175(), roads.MaxElevation, roads.SheetCount, 0.15, roads.Label));
+                    if (roads.RoadCount > 0)
+                        parts.Add(string.Format(Invariant, StringTable.GetString174(), roads.RoadArea, roads.RoadCount, roads.AsphaltMaterialName));
+                    if (roads.SidewalkCount > 0)
+                        parts.Add(string.Format(Invariant, StringTable.GetString175(), roads.SidewalkArea, roads.SidewalkCount, 0.15, roads.SidewalkMaterialName));
                     builder.AppendLine(StringTable.GetString176() + string.Join(StringTable.GetString177(), parts) + StringTable.GetString178());
-                    if (roads.Precision > 0)
-                        builder.AppendLine(string.Format(Invariant, StringTable.GetString179(), roads.Precision));
-                    foreach (var category in roads.Categories)
-                        builder.AppendLine(StringTable.GetString180() + category);
-                    // Road layers are listed in the text only when no dialog is shown, so the log
+                    if (roads.FailedRegionCount > 0)
+                        builder.AppendLine(string.Format(Invariant, StringTable.GetString179(), roads.FailedRegionCount));
+                    foreach (var detail in roads.FailureDetails)
+                        builder.AppendLine(StringTable.GetString180() + detail);
+                    // Sector timings are listed in the text only when no dialog is shown, so the log
                     // still records them.
                     if (!this.showReport)
                     {
-                        foreach (var layer in roads.Layers)
-                            builder.AppendLine(StringTable.GetString181() + layer);
+                        foreach (var timing in roads.SectorTimings)
+                            builder.AppendLine(StringTable.GetString181() + timing);
                     }
                 }
             }
