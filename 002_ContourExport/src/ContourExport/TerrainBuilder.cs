@@ -72,7 +72,7 @@ internal static class TerrainBuilder
         context.SetPlacement(placement);
         context.SetLevel((Level)document.GetElement(new ElementId(options.LevelId)));
         context.SetPlacementResults(new FailurePreprocessor());
-        context.ElementAnnotator().AddRange(projectWarnings);
+        context.GetAnnotations().AddRange(projectWarnings);
 
         var includeLines = options.ModelLines || options.DxfPath != null;
         using (var group = new TransactionGroup(document, StringTable.GetString52()))
@@ -156,8 +156,8 @@ internal static class TerrainBuilder
 
             // Model lines are drawn from the preview contours, so they are skipped when the
             // preview returned nothing.
-            if (options.ModelLines && context.BuildingModelWriter() != null && context.BuildingModelWriter().Count > 0)
-                context.SetNativeContourData(ContourBuilder.BuildContours(document, context.BuildingModelWriter(), placement,
+            if (options.ModelLines && context.GetContours() != null && context.GetContours().Count > 0)
+                context.SetModelLineResult(ContourBuilder.BuildContours(document, context.GetContours(), placement,
                     new ContourBuildOptions
                     {
                         Mode = options.UsePolyline ? ContourCurveMode.Polyline : ContourCurveMode.Spline,
@@ -218,21 +218,20 @@ internal static class TerrainBuilder
             context.SetPrimaryDeltas(ContourBuilder.MeasureSurface(
                 physicalToposolids,
                 SamplePoints(topo.UtmGrid, topo.PolygonUtm, placement)));
-            if (context.GetNativeContourData() != null && context.GetNativeContourData().GroupedElementIds.Count > 0)
+            if (context.GetModelLineResult() != null && context.GetModelLineResult().GroupedElementIds.Count > 0)
                 context.SetSecondaryDeltas(ContourBuilder.MeasureSurface(
                     physicalToposolids,
-                    SampleExistingPoints(document, context.GetNativeContourData().GroupedElementIds)));
+                    SampleExistingPoints(document, context.GetModelLineResult().GroupedElementIds)));
         }
 
         // Deviation is measured only when coordinates were actually written and kept: no error
         // message and no rollback.
         if (options.Georeference && context.GetProjectCoordinateSystem() == null && !context.WasRolledBack())
         {
-            context.SetElevationSettings(SharedCoordinates.MeasureDeviation(document,
+            context.SetDeviation(SharedCoordinates.MeasureDeviation(document,
                 GridProbePoints(topo.UtmGrid).Select(m => new KeyValuePair<Point3D, Point3D>(placement.ToLocal(m.X, m.Y, m.Z), m))));
-            // The meridian convergence at the area centre is stored for the report, despite the
-            // field's name.
-            context.SetElevationOffsetMeters(CoordinateTransformer.GetDistortion(topo.Area.Center, topo.Zone).ConvergenceDegrees);
+            // The meridian convergence at the area centre is stored for the report.
+            context.SetConvergenceDegrees(CoordinateTransformer.GetDistortion(topo.Area.Center, topo.Zone).ConvergenceDegrees);
         }
 
         context.LogStep(StringTable.GetString60(), stopwatch);
@@ -324,7 +323,7 @@ internal static class TerrainBuilder
         try
         {
             var triangles = TinMeshBuilder.BuildTriangles(surfaces, placement);
-            context.SetContourCount(triangles.Count);
+            context.SetTriangleCount(triangles.Count);
             context.SetLastError(StringTable.GetString62());
             // The TIN preview needs the triangles of the built toposolids, so it must run after
             // CreateToposolids.
@@ -332,7 +331,7 @@ internal static class TerrainBuilder
         }
         catch (ArgumentException exception)
         {
-            context.SetModelLabel(exception.Message);
+            context.SetPreviewError(exception.Message);
             return new List<ContourLine>();
         }
     }
@@ -345,9 +344,9 @@ internal static class TerrainBuilder
     {
         try
         {
-            if (options.DxfPath != null && context.BuildingModelWriter() != null)
+            if (options.DxfPath != null && context.GetContours() != null)
             {
-                DxfWriter.Write(options.DxfPath, context.BuildingModelWriter());
+                DxfWriter.Write(options.DxfPath, context.GetContours());
                 context.GetExportMessages().Add(StringTable.GetString63() + options.DxfPath);
             }
 
@@ -481,14 +480,14 @@ internal static class TerrainBuilder
         private bool placed;
         private bool rolledBack;
         private string projectCoordinateSystem;
-        private PlacementDeviation elevationSettings;
-        private double elevationOffsetMeters;
+        private PlacementDeviation deviation;
+        private double convergenceDegrees;
         private ContourTypeResult contourType;
         private IReadOnlyList<ContourLine> contours;
         private string lastError;
-        private string modelLabel;
-        private int contourCount;
-        private BuildResult nativeContourData;
+        private string previewError;
+        private int triangleCount;
+        private BuildResult modelLineResult;
         private FailurePreprocessor placementResults;
         private List<SurfaceSample> primaryDeltas;
         private List<SurfaceSample> secondaryDeltas;
@@ -525,27 +524,27 @@ internal static class TerrainBuilder
         public void SetRolledBack(bool value) => rolledBack = value;
         public string GetProjectCoordinateSystem() => projectCoordinateSystem;
         public void SetProjectCoordinateSystem(string value) => projectCoordinateSystem = value;
-        public PlacementDeviation GetElevationSettings() => elevationSettings;
-        public void SetElevationSettings(PlacementDeviation value) => elevationSettings = value;
-        public double GetElevationOffsetMeters() => elevationOffsetMeters;
-        public void SetElevationOffsetMeters(double value) => elevationOffsetMeters = value;
-        public List<string> ElementAnnotator() => annotations;
+        public PlacementDeviation GetDeviation() => deviation;
+        public void SetDeviation(PlacementDeviation value) => deviation = value;
+        public double GetConvergenceDegrees() => convergenceDegrees;
+        public void SetConvergenceDegrees(double value) => convergenceDegrees = value;
+        public List<string> GetAnnotations() => annotations;
         public List<Toposolid> GetToposolids() => GetSectorData().Subdivisions;
         public ContourTypeResult GetContourType() => contourType;
         public void SetContourType(ContourTypeResult value) => contourType = value;
         /// <summary>
         /// Returns the preview contour lines set through SetContours.
         /// </summary>
-        public IReadOnlyList<ContourLine> BuildingModelWriter() => contours;
+        public IReadOnlyList<ContourLine> GetContours() => contours;
         public void SetContours(IReadOnlyList<ContourLine> value) => contours = value;
         public string GetLastError() => lastError;
         public void SetLastError(string value) => lastError = value;
-        public string GetModelLabel() => modelLabel;
-        public void SetModelLabel(string value) => modelLabel = value;
-        public int GetContourCount() => contourCount;
-        public void SetContourCount(int value) => contourCount = value;
-        public BuildResult GetNativeContourData() => nativeContourData;
-        public void SetNativeContourData(BuildResult value) => nativeContourData = value;
+        public string GetPreviewError() => previewError;
+        public void SetPreviewError(string value) => previewError = value;
+        public int GetTriangleCount() => triangleCount;
+        public void SetTriangleCount(int value) => triangleCount = value;
+        public BuildResult GetModelLineResult() => modelLineResult;
+        public void SetModelLineResult(BuildResult value) => modelLineResult = value;
         public FailurePreprocessor GetPlacementResults() => placementResults;
         public void SetPlacementResults(FailurePreprocessor value) => placementResults = value;
         public List<SurfaceSample> GetPrimaryDeltas() => primaryDeltas;
@@ -595,14 +594,14 @@ internal static class TerrainBuilder
             if (GetContourType() != null && GetContourType().Error != null)
                 lines.Add(StringTable.GetString120() + GetContourType().Error);
 
-            if (GetModelLabel() != null)
-                lines.Add(StringTable.GetString121() + GetModelLabel());
+            if (GetPreviewError() != null)
+                lines.Add(StringTable.GetString121() + GetPreviewError());
 
-            if (GetNativeContourData() != null && !GetNativeContourData().Committed)
+            if (GetModelLineResult() != null && !GetModelLineResult().Committed)
                 lines.Add(StringTable.GetString122());
 
-            if (GetNativeContourData() != null && GetNativeContourData().Committed && GetNativeContourData().FailedCount > 0)
-                lines.Add(string.Format(Invariant, StringTable.GetString123(), GetNativeContourData().FailedCount));
+            if (GetModelLineResult() != null && GetModelLineResult().Committed && GetModelLineResult().FailedCount > 0)
+                lines.Add(string.Format(Invariant, StringTable.GetString123(), GetModelLineResult().FailedCount));
 
             if (GetBuildingSummary() != null && !GetBuildingSummary().GetCommitted()
                 && (GetBuildingSummary().GetCreated() > 0 || GetBuildingSummary().GetFailedCount() > 0))
@@ -658,7 +657,7 @@ internal static class TerrainBuilder
                     placement.ElevationOffset,
                     options.UseProjectCoordinates ? string.Empty : StringTable.GetString141() + PlacementCalculator.Describe(placement.ReferencePoint) + StringTable.GetString31()));
 
-                var deviation = GetElevationSettings();
+                var deviation = GetDeviation();
                 if (deviation != null && deviation.Count > 0)
                 {
                     // Under 1 cm both horizontally and vertically, only the probe count is shown;
@@ -668,12 +667,12 @@ internal static class TerrainBuilder
                         : string.Format(Invariant, StringTable.GetString142(),
                             deviation.MaxHorizontalDeviation, deviation.MaxVerticalDeviation));
                 }
-                builder.AppendLine(string.Format(Invariant, StringTable.GetString144(), GetElevationOffsetMeters()));
+                builder.AppendLine(string.Format(Invariant, StringTable.GetString144(), GetConvergenceDegrees()));
             }
 
             builder.AppendLine(string.Format(Invariant, StringTable.GetString145(),
                 PlacementCalculator.Describe(placement.ElevationMode, placement.ElevationOffset), GetLevel().Name));
-            foreach (var step in ElementAnnotator())
+            foreach (var step in GetAnnotations())
                 builder.AppendLine(StringTable.GetString146() + step);
 
             var sectors = GetSectorData();
@@ -709,10 +708,10 @@ internal static class TerrainBuilder
                 }
             }
 
-            if (GetModelLabel() != null)
-                builder.AppendLine(StringTable.GetString157() + GetModelLabel());
+            if (GetPreviewError() != null)
+                builder.AppendLine(StringTable.GetString157() + GetPreviewError());
 
-            var contourData = GetNativeContourData();
+            var contourData = GetModelLineResult();
             if (contourData != null)
             {
                 builder.AppendLine(contourData.Committed
