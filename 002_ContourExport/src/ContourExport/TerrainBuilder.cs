@@ -71,7 +71,7 @@ internal static class TerrainBuilder
         var context = new CreationContext(topo, options);
         context.SetPlacement(placement);
         context.SetLevel((Level)document.GetElement(new ElementId(options.LevelId)));
-        context.SetPlacementResults(new FailurePreprocessor());
+        context.SetFailures(new FailurePreprocessor());
         context.GetAnnotations().AddRange(projectWarnings);
 
         var includeLines = options.ModelLines || options.DxfPath != null;
@@ -88,7 +88,7 @@ internal static class TerrainBuilder
                     context.SetPlaced(SharedCoordinates.WritePlacement(document, placement,
                         ReferenceGeoPoint(topo, options.ReferencePoint),
                         topo.Source?.Code ?? Path.GetFileName(topo.SourceFilePath),
-                        context.GetPlacementResults()));
+                        context.GetFailures()));
                     // A write that returns false leaves a message in the project coordinate system
                     // field. That field being non-null later skips the deviation check and changes
                     // the report.
@@ -139,14 +139,14 @@ internal static class TerrainBuilder
                     options.Contours.MasterEvery,
                     placement.ToLocal(0, 0, topo.Statistics.MinElevation).Z,
                     placement.ToLocal(0, 0, topo.Statistics.MaxElevation).Z,
-                    context.GetPlacementResults()));
+                    context.GetFailures()));
                 // With native contours, the toposolids use the type returned with the contours set
                 // and not the type chosen in the options.
                 typeId = context.GetContourType().TypeId;
             }
 
             context.LogStep(StringTable.GetString55(), stopwatch);
-            context.SetSectorData(ToposolidBuilder.CreateToposolids(document, sectorPlans, typeId, context.GetLevel().Id, context.GetPlacementResults(), null));
+            context.SetSectorData(ToposolidBuilder.CreateToposolids(document, sectorPlans, typeId, context.GetLevel().Id, context.GetFailures(), null));
             context.LogStep(StringTable.GetString56(), stopwatch);
 
             // Preview contours are needed both for model lines and for the DXF export, so they are
@@ -165,7 +165,7 @@ internal static class TerrainBuilder
                         MasterLineWeight = options.MasterLineWeight,
                         MinorLineWeight = options.MinorLineWeight,
                         SplineMinSpacingMeters = Math.Max(0.01, topo.Statistics.CellSize * 0.02)
-                    }, context.GetPlacementResults()));
+                    }, context.GetFailures()));
             context.LogStep(StringTable.GetString57(), stopwatch);
 
             if (options.Buildings != null && options.Buildings.Count > 0)
@@ -187,7 +187,7 @@ internal static class TerrainBuilder
                 // lists must stay aligned; a toposolid that is no longer valid is dropped, but its
                 // footprint is still taken from its original index.
                 var footprints = terrain.Select(m => context.GetSectorData().Outlines[context.GetSectorData().Subdivisions.IndexOf(m)].HolePoints).ToList();
-                context.SetRoadSummary(SubdivisionBuilder.Generate(document, terrain, footprints, layout, placement, context.GetPlacementResults()));
+                context.SetRoadSummary(SubdivisionBuilder.Generate(document, terrain, footprints, layout, placement, context.GetFailures()));
             }
             context.LogStep(StringTable.GetString59(), stopwatch);
 
@@ -263,7 +263,7 @@ internal static class TerrainBuilder
         var terrainRing = ContourClipPolygon(topo);
         var prisms = BuildingPlanner.Prepare(options.Buildings, topo.Zone, terrainRing, topo.UtmGrid,
             options.IncludeEstimatedBuildings, options.EstimatedBuildingHeight, context.GetBuildingWarnings());
-        context.SetBuildingSummary(PrismShapeWriter.WriteBuildings(document, prisms, placement, context.GetPlacementResults()));
+        context.SetBuildingSummary(PrismShapeWriter.WriteBuildings(document, prisms, placement, context.GetFailures()));
     }
 
     private static GeoPoint ReferenceGeoPoint(TopoResult topo, ReferencePointKind kind)
@@ -488,7 +488,7 @@ internal static class TerrainBuilder
         private string previewError;
         private int triangleCount;
         private BuildResult modelLineResult;
-        private FailurePreprocessor placementResults;
+        private FailurePreprocessor failures;
         private List<SurfaceSample> primaryDeltas;
         private List<SurfaceSample> secondaryDeltas;
         private BuildReport buildingSummary;
@@ -545,8 +545,8 @@ internal static class TerrainBuilder
         public void SetTriangleCount(int value) => triangleCount = value;
         public BuildResult GetModelLineResult() => modelLineResult;
         public void SetModelLineResult(BuildResult value) => modelLineResult = value;
-        public FailurePreprocessor GetPlacementResults() => placementResults;
-        public void SetPlacementResults(FailurePreprocessor value) => placementResults = value;
+        public FailurePreprocessor GetFailures() => failures;
+        public void SetFailures(FailurePreprocessor value) => failures = value;
         public List<SurfaceSample> GetPrimaryDeltas() => primaryDeltas;
         public void SetPrimaryDeltas(List<SurfaceSample> value) => primaryDeltas = value;
         public List<SurfaceSample> GetSecondaryDeltas() => secondaryDeltas;
@@ -612,12 +612,12 @@ internal static class TerrainBuilder
 
             // At most five placement errors are listed, followed by a count of the rest; e.g. 8
             // errors give five lines plus "3 more".
-            foreach (var error in GetPlacementResults().Errors.Take(5))
+            foreach (var error in GetFailures().Errors.Take(5))
                 lines.Add(StringTable.GetString126() + error);
 
-            if (GetPlacementResults().Errors.Count > 5)
+            if (GetFailures().Errors.Count > 5)
                 lines.Add(string.Format(Invariant, StringTable.GetString127(),
-                    GetPlacementResults().Errors.Count - 5));
+                    GetFailures().Errors.Count - 5));
 
             return lines;
         }
@@ -813,10 +813,10 @@ internal static class TerrainBuilder
             foreach (var warning in topo.Warnings.Concat(placement.Warnings))
                 builder.AppendLine(StringTable.GetString146() + warning);
 
-            foreach (var warning in GetPlacementResults().Warnings)
+            foreach (var warning in GetFailures().Warnings)
                 builder.AppendLine(StringTable.GetString185() + warning);
 
-            foreach (var error in GetPlacementResults().Errors)
+            foreach (var error in GetFailures().Errors)
                 builder.AppendLine(StringTable.GetString186() + error);
 
             var result = GetToposolids().Count == 0
