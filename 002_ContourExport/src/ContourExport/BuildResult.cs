@@ -23,11 +23,11 @@ internal sealed class BuildResult
 
     public int FailedCount { get; set; }
 
-    public List<string> CreatedLayerNames { get; } = new List<string>();
+    public List<string> CreatedStyleNames { get; } = new List<string>();
 
     public string GroupName { get; set; }
 
-    public bool MasterStyleCreated { get; set; }
+    public bool GroupFailed { get; set; }
 
     public bool Committed { get; set; }
 

@@ -58,11 +58,11 @@ internal static partial class ContourBuilder
             minorStyle = LineStyleFactory.GetOrCreateLineStyle(document, StringTable.GetString85(), options.MinorLineWeight, new Color(128, 128, 128), out bool minorCreated);
             if (masterCreated)
             {
-                result.CreatedLayerNames.Add(StringTable.GetString84());
+                result.CreatedStyleNames.Add(StringTable.GetString84());
             }
             if (minorCreated)
             {
-                result.CreatedLayerNames.Add(StringTable.GetString85());
+                result.CreatedStyleNames.Add(StringTable.GetString85());
             }
             for (int i = 0; i < contours.Count; i++)
             {
@@ -190,7 +190,7 @@ internal static partial class ContourBuilder
                 }
                 else
                 {
-                    result.MasterStyleCreated = true;
+                    result.GroupFailed = true;
                 }
             }
         }

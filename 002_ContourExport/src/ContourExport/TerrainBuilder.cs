@@ -722,7 +722,7 @@ internal static class TerrainBuilder
                     builder.AppendLine(string.Format(Invariant, StringTable.GetString161(), contourData.SegmentFallbackCount));
                 if (contourData.FailedCount > 0)
                     builder.AppendLine(string.Format(Invariant, StringTable.GetString162(), contourData.FailedCount, 15000));
-                if (contourData.MasterStyleCreated)
+                if (contourData.GroupFailed)
                     builder.AppendLine(StringTable.GetString163());
             }
 
