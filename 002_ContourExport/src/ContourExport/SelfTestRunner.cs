@@ -188,10 +188,10 @@ internal static class SelfTestRunner
             options.TerrainTolerance = testCase.TerrainTolerance.Value;
         }
 
-        var previous = ToposolidBuilder.Parallelism;
+        var previous = ToposolidBuilder.BatchSize;
         if (testCase.BatchSize > 0)
         {
-            ToposolidBuilder.Parallelism = testCase.BatchSize;
+            ToposolidBuilder.BatchSize = testCase.BatchSize;
         }
 
         bool created;
@@ -201,9 +201,9 @@ internal static class SelfTestRunner
         }
         finally
         {
-            // Restores the shared parallelism setting even when the build throws, so one case's
+            // Restores the shared batch size setting even when the build throws, so one case's
             // batch size never carries over into the next case.
-            ToposolidBuilder.Parallelism = previous;
+            ToposolidBuilder.BatchSize = previous;
         }
 
         report.AppendLine(string.Format(CultureInfo.InvariantCulture, "create {0:0.0}s created {1}", watch.Elapsed.TotalSeconds, created));

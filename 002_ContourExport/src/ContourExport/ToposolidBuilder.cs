@@ -15,7 +15,7 @@ internal static class ToposolidBuilder
 
     private static int batchSize = 8;
 
-    public static int Parallelism
+    public static int BatchSize
     {
         get => batchSize;
         set => batchSize = value;
@@ -23,7 +23,7 @@ internal static class ToposolidBuilder
 
     /// <summary>
     /// Creates one toposolid per outline, grouping the outlines into transactions
-    /// of Parallelism outlines each. A batch whose transaction fails as a whole
+    /// of BatchSize outlines each. A batch whose transaction fails as a whole
     /// is retried one outline at a time, so one bad outline never fails its neighbours.
     /// </summary>
     public static SubdivisionResult CreateToposolids(
@@ -38,9 +38,9 @@ internal static class ToposolidBuilder
         result.Planned(selections.Count);
         SubdivisionResult planned = result;
 
-        // A Parallelism of zero or less still gives batches of one outline, so the loop always
+        // A BatchSize of zero or less still gives batches of one outline, so the loop always
         // advances.
-        int size = Math.Max(1, Parallelism);
+        int size = Math.Max(1, BatchSize);
         int iterator = 0;
 
         while (iterator < selections.Count)
