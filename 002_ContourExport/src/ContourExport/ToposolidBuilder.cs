@@ -36,7 +36,6 @@ internal static class ToposolidBuilder
     {
         SubdivisionResult result = new SubdivisionResult();
         result.Planned(selections.Count);
-        SubdivisionResult planned = result;
 
         // A BatchSize of zero or less still gives batches of one outline, so the loop always
         // advances.
@@ -50,13 +49,13 @@ internal static class ToposolidBuilder
             // A batch whose transaction does not commit is re-run outline by
             // outline, which isolates the failing outline and lets the rest of
             // the outlines still be created.
-            if (!TryCreateBatch(document, batch, selections.Count, toposolidTypeId, targetLevelId, preprocessor, planned)
+            if (!TryCreateBatch(document, batch, selections.Count, toposolidTypeId, targetLevelId, preprocessor, result)
                 && batch.Count > 1)
             {
                 // The return values of the single-outline retries are ignored; each retry records
                 // its own messages and results.
                 foreach (PlanarOutline cut in batch)
-                    TryCreateBatch(document, [cut], selections.Count, toposolidTypeId, targetLevelId, preprocessor, planned);
+                    TryCreateBatch(document, [cut], selections.Count, toposolidTypeId, targetLevelId, preprocessor, result);
             }
 
             // The reported count is capped at the total; with 10 outlines and size 8 the reports
@@ -70,7 +69,7 @@ internal static class ToposolidBuilder
         // the last batch's names.
         preprocessor.Label = null;
 
-        return planned;
+        return result;
     }
 
     /// <summary>
@@ -124,7 +123,7 @@ internal static class ToposolidBuilder
                         continue;
                     }
 
-                    IList<XYZ> triplets = ((IEnumerable<Point3D>)cut.Points3D).Select(UnitConverter.ToXYZ).ToList();
+                    IList<XYZ> triplets = cut.Points3D.Select(UnitConverter.ToXYZ).ToList();
 
                     Toposolid toposolid = Toposolid.Create(
                         document,
@@ -146,9 +145,7 @@ internal static class ToposolidBuilder
                 }
             }
 
-            TimeSpan elapsed = timer.Elapsed;
-
-            double build = elapsed.TotalSeconds;
+            double build = timer.Elapsed.TotalSeconds;
 
             timer.Restart();
 
