@@ -4,7 +4,8 @@ using CYMERIX.TopoMap.Core.Geo;
 namespace ContourExport;
 
 /// <summary>
-/// Plain data holder for one named outline, kept in both 3D points and 2D outer and hole points.
+/// Plain data holder for one named outline: its 3D points, its 2D outer points in model metres
+/// and the same ring in UTM.
 /// </summary>
 internal sealed class PlanarOutline
 {
@@ -14,5 +15,5 @@ internal sealed class PlanarOutline
 
     public IReadOnlyList<Point2D> OuterPoints { get; set; }
 
-    public IReadOnlyList<Point2D> HolePoints { get; set; }
+    public IReadOnlyList<Point2D> UtmRing { get; set; }
 }

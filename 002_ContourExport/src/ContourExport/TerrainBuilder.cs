@@ -124,7 +124,7 @@ internal static class TerrainBuilder
                 Name = m.Label,
                 Points3D = placement.ToLocal(m.Points),
                 OuterPoints = placement.ToLocal(m.Ring),
-                HolePoints = m.Ring
+                UtmRing = m.Ring
             }).ToList();
             context.LogStep(StringTable.GetString54(), stopwatch);
 
@@ -183,10 +183,10 @@ internal static class TerrainBuilder
                 if (!options.CreateRoads)
                     layout.Roads.Clear();
                 var terrain = context.GetToposolids().Where(m => m.IsValidObject).ToList();
-                // Outlines are looked up by each toposolid's index in Subdivisions, so the two
+                // Outlines are looked up by each toposolid's index in Toposolids, so the two
                 // lists must stay aligned; a toposolid that is no longer valid is dropped, but its
                 // footprint is still taken from its original index.
-                var footprints = terrain.Select(m => context.GetSectorData().Outlines[context.GetSectorData().Subdivisions.IndexOf(m)].HolePoints).ToList();
+                var footprints = terrain.Select(m => context.GetSectorData().Outlines[context.GetSectorData().Toposolids.IndexOf(m)].UtmRing).ToList();
                 context.SetRoadSummary(SubdivisionBuilder.Generate(document, terrain, footprints, layout, placement, context.GetFailures()));
             }
             context.LogStep(StringTable.GetString59(), stopwatch);
@@ -497,7 +497,7 @@ internal static class TerrainBuilder
         /// Starts as an empty result so the toposolid count is zero, not null, when creation fails
         /// before sectors are stored.
         /// </summary>
-        private SubdivisionResult sectorData = new SubdivisionResult();
+        private ToposolidResult sectorData = new ToposolidResult();
         private readonly List<string> annotations = new();
         private readonly List<string> exportMessages = new();
         private readonly List<string> buildingWarnings = new();
@@ -516,8 +516,8 @@ internal static class TerrainBuilder
         public void SetValidPointCount(int value) => validPointCount = value;
         public Level GetLevel() => level;
         public void SetLevel(Level value) => level = value;
-        public SubdivisionResult GetSectorData() => sectorData;
-        public void SetSectorData(SubdivisionResult value) => sectorData = value;
+        public ToposolidResult GetSectorData() => sectorData;
+        public void SetSectorData(ToposolidResult value) => sectorData = value;
         public bool IsPlaced() => placed;
         public void SetPlaced(bool value) => placed = value;
         public bool WasRolledBack() => rolledBack;
@@ -529,7 +529,7 @@ internal static class TerrainBuilder
         public double GetConvergenceDegrees() => convergenceDegrees;
         public void SetConvergenceDegrees(double value) => convergenceDegrees = value;
         public List<string> GetAnnotations() => annotations;
-        public List<Toposolid> GetToposolids() => GetSectorData().Subdivisions;
+        public List<Toposolid> GetToposolids() => GetSectorData().Toposolids;
         public ContourTypeResult GetContourType() => contourType;
         public void SetContourType(ContourTypeResult value) => contourType = value;
         /// <summary>

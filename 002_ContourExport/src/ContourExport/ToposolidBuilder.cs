@@ -26,7 +26,7 @@ internal static class ToposolidBuilder
     /// of BatchSize outlines each. A batch whose transaction fails as a whole
     /// is retried one outline at a time, so one bad outline never fails its neighbours.
     /// </summary>
-    public static SubdivisionResult CreateToposolids(
+    public static ToposolidResult CreateToposolids(
         Document document,
         IReadOnlyList<PlanarOutline> selections,
         ElementId toposolidTypeId,
@@ -34,7 +34,7 @@ internal static class ToposolidBuilder
         FailurePreprocessor preprocessor,
         IProgress<int>? report = null)
     {
-        SubdivisionResult result = new SubdivisionResult();
+        ToposolidResult result = new ToposolidResult();
         result.Planned(selections.Count);
 
         // A BatchSize of zero or less still gives batches of one outline, so the loop always
@@ -85,7 +85,7 @@ internal static class ToposolidBuilder
         ElementId toposolidTypeId,
         ElementId targetLevelId,
         FailurePreprocessor preprocessor,
-        SubdivisionResult result)
+        ToposolidResult result)
     {
         bool single = batch.Count == 1;
 
@@ -200,7 +200,7 @@ internal static class ToposolidBuilder
             // failures were processed, so only elements that are still valid are recorded.
             if (pair.Value is { IsValidObject: true })
             {
-                result.Subdivisions.Add(pair.Value);
+                result.Toposolids.Add(pair.Value);
                 result.Outlines.Add(pair.Key);
             }
         }

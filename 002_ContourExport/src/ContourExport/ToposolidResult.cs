@@ -4,11 +4,11 @@ using Autodesk.Revit.DB;
 namespace ContourExport;
 
 /// <summary>
-/// Holds the subdivisions, outlines, messages and a count for one result.
+/// Holds the toposolids built, their outlines, messages and the planned count.
 /// </summary>
-internal sealed class SubdivisionResult
+internal sealed class ToposolidResult
 {
-    public List<Toposolid> Subdivisions { get; } = [];
+    public List<Toposolid> Toposolids { get; } = [];
 
     public List<PlanarOutline> Outlines { get; } = [];
 
