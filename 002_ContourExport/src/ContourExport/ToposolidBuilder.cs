@@ -28,41 +28,41 @@ internal static class ToposolidBuilder
     /// </summary>
     public static ToposolidResult CreateToposolids(
         Document document,
-        IReadOnlyList<PlanarOutline> selections,
+        IReadOnlyList<PlanarOutline> outlines,
         ElementId toposolidTypeId,
         ElementId targetLevelId,
         FailurePreprocessor preprocessor,
         IProgress<int>? report = null)
     {
         ToposolidResult result = new ToposolidResult();
-        result.Planned(selections.Count);
+        result.Planned(outlines.Count);
 
         // A BatchSize of zero or less still gives batches of one outline, so the loop always
         // advances.
         int size = Math.Max(1, BatchSize);
-        int iterator = 0;
+        int offset = 0;
 
-        while (iterator < selections.Count)
+        while (offset < outlines.Count)
         {
-            List<PlanarOutline> batch = selections.Skip(iterator).Take(size).ToList();
+            List<PlanarOutline> batch = outlines.Skip(offset).Take(size).ToList();
 
             // A batch whose transaction does not commit is re-run outline by
             // outline, which isolates the failing outline and lets the rest of
             // the outlines still be created.
-            if (!TryCreateBatch(document, batch, selections.Count, toposolidTypeId, targetLevelId, preprocessor, result)
+            if (!TryCreateBatch(document, batch, outlines.Count, toposolidTypeId, targetLevelId, preprocessor, result)
                 && batch.Count > 1)
             {
                 // The return values of the single-outline retries are ignored; each retry records
                 // its own messages and results.
                 foreach (PlanarOutline cut in batch)
-                    TryCreateBatch(document, [cut], selections.Count, toposolidTypeId, targetLevelId, preprocessor, result);
+                    TryCreateBatch(document, [cut], outlines.Count, toposolidTypeId, targetLevelId, preprocessor, result);
             }
 
             // The reported count is capped at the total; with 10 outlines and size 8 the reports
             // are 8 and then 10 rather than 16.
-            report?.Report(Math.Min(selections.Count, iterator + size));
+            report?.Report(Math.Min(outlines.Count, offset + size));
 
-            iterator += size;
+            offset += size;
         }
 
         // The label is cleared so that later transactions using the same preprocessor do not carry
