@@ -50,13 +50,13 @@ internal static class SubdivisionBuilder
 
         // Resolved once per run; when neither string table entry parses to a BuiltInParameter, the
         // sidewalk height is never written.
-        var builtInMaterialColor = ParseEnumValue();
-        var deleted = new HashSet<ElementId>();
+        var heightParameter = FindHeightParameter();
+        var deletable = new HashSet<ElementId>();
         gate.Label = StringTable.GetString98();
         gate.DeleteFailing = true;
         // The gate only deletes failing elements created by this run, since every subdivision id
         // goes into this set as it is made.
-        gate.ElementFilter = id => deleted.Contains(id);
+        gate.ElementFilter = id => deletable.Contains(id);
         try
         {
             for (var index = 0; index < toposolids.Count; index++)
@@ -92,10 +92,10 @@ internal static class SubdivisionBuilder
                 var concreteMaterial = EnsureMaterial(doc, StringTable.GetString97(), new Color(201, 198, 189));
                 var asphalt = new SubdivisionJob(
                     doc, toposolid, placement, asphaltMaterial, null,
-                    builtInMaterialColor, deleted, StringTable.GetString100());
+                    heightParameter, deletable, StringTable.GetString100());
                 var concrete = new SubdivisionJob(
                     doc, toposolid, placement, concreteMaterial, SidewalkHeight,
-                    builtInMaterialColor, deleted, StringTable.GetString101());
+                    heightParameter, deletable, StringTable.GetString101());
 
                 asphalt.Subdivide(roads);
                 concrete.Subdivide(sidewalks);
@@ -121,7 +121,7 @@ internal static class SubdivisionBuilder
                     report.RoadArea += asphalt.TotalArea;
                     report.SidewalkArea += concrete.TotalArea;
                 }
-                report.FailedRegionCount += asphalt.RegionCount + concrete.RegionCount;
+                report.FailedRegionCount += asphalt.FailedRegionCount + concrete.FailedRegionCount;
                 foreach (var warning in asphalt.RegionDetails.Concat(concrete.RegionDetails))
                 {
                     // Keeps at most six distinct failure details for the whole run.
@@ -207,7 +207,7 @@ internal static class SubdivisionBuilder
         return id;
     }
 
-    private static BuiltInParameter? ParseEnumValue()
+    private static BuiltInParameter? FindHeightParameter()
     {
         foreach (var name in new[] { StringTable.GetString104(), StringTable.GetString105() })
         {
@@ -231,7 +231,7 @@ internal static class SubdivisionBuilder
         private readonly ElementId material;
         private readonly double? height;
         private readonly BuiltInParameter? heightParameter;
-        private readonly HashSet<ElementId> deleted;
+        private readonly HashSet<ElementId> deletable;
         private readonly string mark;
         private string lastError;
 
@@ -242,7 +242,7 @@ internal static class SubdivisionBuilder
             ElementId material,
             double? height,
             BuiltInParameter? heightParameter,
-            HashSet<ElementId> deleted,
+            HashSet<ElementId> deletable,
             string mark)
         {
             this.document = document;
@@ -251,7 +251,7 @@ internal static class SubdivisionBuilder
             this.material = material;
             this.height = height;
             this.heightParameter = heightParameter;
-            this.deleted = deleted;
+            this.deletable = deletable;
             this.mark = mark;
         }
 
@@ -259,7 +259,7 @@ internal static class SubdivisionBuilder
 
         public double TotalArea { get; private set; }
 
-        public int RegionCount { get; private set; }
+        public int FailedRegionCount { get; private set; }
 
         public List<string> RegionDetails { get; } = [];
 
@@ -287,7 +287,7 @@ internal static class SubdivisionBuilder
             // Revit error.
             if (regions.Count == 1)
             {
-                RegionCount++;
+                FailedRegionCount++;
                 var region = regions[0];
                 RegionDetails.Add(string.Format(CultureInfo.InvariantCulture,
                     StringTable.GetString200(),
@@ -327,7 +327,7 @@ internal static class SubdivisionBuilder
 
                 // Registered before the parameters are set, so the gate can delete this
                 // subdivision if anything fails later.
-                deleted.Add(created.Id);
+                deletable.Add(created.Id);
                 Subdivisions.Add(created);
 
                 created.get_Parameter(BuiltInParameter.DPART_MATERIAL_ID_PARAM)?.Set(material);
