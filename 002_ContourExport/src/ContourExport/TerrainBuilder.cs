@@ -721,7 +721,7 @@ internal static class TerrainBuilder
                 if (contourData.SegmentFallbackCount > 0)
                     builder.AppendLine(string.Format(Invariant, StringTable.GetString161(), contourData.SegmentFallbackCount));
                 if (contourData.FailedCount > 0)
-                    builder.AppendLine(string.Format(Invariant, StringTable.GetString162(), contourData.FailedCount, 15000));
+                    builder.AppendLine(string.Format(Invariant, StringTable.GetString162(), contourData.FailedCount, ContourBuilder.CurveBudget));
                 if (contourData.GroupFailed)
                     builder.AppendLine(StringTable.GetString163());
             }
@@ -767,7 +767,7 @@ internal static class TerrainBuilder
                     if (roads.RoadCount > 0)
                         parts.Add(string.Format(Invariant, StringTable.GetString174(), roads.RoadArea, roads.RoadCount, roads.AsphaltMaterialName));
                     if (roads.SidewalkCount > 0)
-                        parts.Add(string.Format(Invariant, StringTable.GetString175(), roads.SidewalkArea, roads.SidewalkCount, 0.15, roads.SidewalkMaterialName));
+                        parts.Add(string.Format(Invariant, StringTable.GetString175(), roads.SidewalkArea, roads.SidewalkCount, SubdivisionBuilder.SidewalkHeight, roads.SidewalkMaterialName));
                     builder.AppendLine(StringTable.GetString176() + string.Join(StringTable.GetString177(), parts) + StringTable.GetString178());
                     if (roads.FailedRegionCount > 0)
                         builder.AppendLine(string.Format(Invariant, StringTable.GetString179(), roads.FailedRegionCount));
