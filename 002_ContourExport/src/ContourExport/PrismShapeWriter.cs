@@ -11,7 +11,7 @@ internal sealed class BuildReport
     private int created;
     private int failedCount;
     private string? categoryName;
-    private int sourceHeightCount;
+    private int estimatedHeightCount;
     private string? materialName;
     private bool categoryHidden;
 
@@ -24,8 +24,8 @@ internal sealed class BuildReport
     public string? GetCategoryName() => categoryName;
     public void SetCategoryName(string value) => categoryName = value;
     /// <summary>Buildings whose height is an estimate; their comments say so.</summary>
-    public int GetSourceHeightCount() => sourceHeightCount;
-    public void SetSourceHeightCount(int value) => sourceHeightCount = value;
+    public int GetEstimatedHeightCount() => estimatedHeightCount;
+    public void SetEstimatedHeightCount(int value) => estimatedHeightCount = value;
     public string? GetMaterialName() => materialName;
     public void SetMaterialName(string value) => materialName = value;
     /// <summary>The mass category is hidden in the active view, so the buildings do not show there.</summary>
@@ -95,7 +95,7 @@ internal static class PrismShapeWriter
         // Failure processing may delete shapes at commit, so only the ones still valid count.
         report.SetCreated(report.GetCommitted() ? shapes.Count(shape => shape.IsValidObject) : 0);
         report.SetFailedCount(failed);
-        report.SetSourceHeightCount(report.GetCommitted() ? estimated : 0);
+        report.SetEstimatedHeightCount(report.GetCommitted() ? estimated : 0);
         return report;
     }
 }

@@ -742,7 +742,7 @@ internal static class TerrainBuilder
                     builder.AppendLine(string.Format(Invariant, StringTable.GetString166(),
                         buildings.GetCreated(),
                         buildings.GetCategoryName(),
-                        buildings.GetSourceHeightCount() > 0 ? string.Format(Invariant, StringTable.GetString167(), buildings.GetSourceHeightCount()) : string.Empty,
+                        buildings.GetEstimatedHeightCount() > 0 ? string.Format(Invariant, StringTable.GetString167(), buildings.GetEstimatedHeightCount()) : string.Empty,
                         StringTable.GetString168(),
                         buildings.GetMaterialName()));
                     if (buildings.GetFailedCount() > 0)
