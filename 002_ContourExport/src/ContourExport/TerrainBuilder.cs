@@ -28,30 +28,30 @@ internal static class TerrainBuilder
 {
     public const string CreateTopographyCaption = "Crear topografía";
     private const string LogCategory = "CYMERIX TopoMap";
-    private const int MaxReferencedElevations = 60;
+    private const int MaxSampledCurves = 60;
     private static readonly double[] PreviewCurveParameters = { 0.1, 0.3, 0.5, 0.7, 0.9 };
     private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
-    private static string? LongTaskStatusText;
-    private static Action<string>? LongTaskProgress;
+    private static string? LastLog;
+    private static Action<string>? LogSink;
 
     public static string? GetLastLog()
     {
-        return LongTaskStatusText;
+        return LastLog;
     }
 
     private static void SetLastLog(string value)
     {
-        LongTaskStatusText = value;
+        LastLog = value;
     }
 
     internal static Action<string>? GetLogSink()
     {
-        return LongTaskProgress;
+        return LogSink;
     }
 
     internal static void SetLogSink(Action<string> value)
     {
-        LongTaskProgress = value;
+        LogSink = value;
     }
 
     public static bool BuildTopography(Document document, TopoResult topo, CreateOptions options, bool showReport = true)
@@ -445,7 +445,7 @@ internal static class TerrainBuilder
         // Takes roughly every Nth curve so at most about 60 curves are sampled, five points each;
         // e.g. 600 ids give step 10, so 60 curves and 300 points. Ids that are not model curves
         // are skipped, so fewer may result.
-        var step = Math.Max(1, ids.Count / MaxReferencedElevations);
+        var step = Math.Max(1, ids.Count / MaxSampledCurves);
 
         for (var position = 0; position < ids.Count; position += step)
         {
