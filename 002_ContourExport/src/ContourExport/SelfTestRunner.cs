@@ -159,14 +159,14 @@ internal static class SelfTestRunner
 
         // Picks the level whose elevation is closest to zero, whatever its sign. A template with
         // no levels makes First throw.
-        var model = new FilteredElementCollector(document).OfClass(typeof(Level)).Cast<Level>()
+        var level = new FilteredElementCollector(document).OfClass(typeof(Level)).Cast<Level>()
             .OrderBy(m => Math.Abs(m.Elevation)).First();
         var type = new FilteredElementCollector(document).OfClass(typeof(ToposolidType)).Cast<ToposolidType>().First();
 
         var options = new CreateOptions
         {
             ToposolidTypeId = type.Id.Value,
-            LevelId = model.Id.Value,
+            LevelId = level.Id.Value,
             ReferencePoint = ReferencePointKind.Center,
             ElevationMode = ElevationMode.Real,
             Georeference = testCase.Georeference,
