@@ -147,7 +147,7 @@ internal static partial class ContourBuilder
                     {
                         // Counts every index that was retried, including ones that ended with no
                         // segments.
-                        result.SegmentFallbackCount = result.SegmentFallbackCount + fallbackIndices.Count;
+                        result.SegmentFallbackCount += fallbackIndices.Count;
                     }
                 }
             }
