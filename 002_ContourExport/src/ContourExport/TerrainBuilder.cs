@@ -221,7 +221,7 @@ internal static class TerrainBuilder
             if (context.GetModelLineResult() != null && context.GetModelLineResult().GroupedElementIds.Count > 0)
                 context.SetSecondaryDeltas(ContourBuilder.MeasureSurface(
                     physicalToposolids,
-                    SampleExistingPoints(document, context.GetModelLineResult().GroupedElementIds)));
+                    SampleModelLinePoints(document, context.GetModelLineResult().GroupedElementIds)));
         }
 
         // Deviation is measured only when coordinates were actually written and kept: no error
@@ -401,7 +401,7 @@ internal static class TerrainBuilder
                     var step = Math.Abs(row - candidate.Value.Item2) == offset || offset == 0 ? 1 : 2 * offset;
                     for (var column = candidate.Value.Item1 - offset; column <= candidate.Value.Item1 + offset; column += step)
                     {
-                        if (column < 0 || column >= columns || used.Contains((column, row)) || !IsPreviewPointValid(column, row))
+                        if (column < 0 || column >= columns || used.Contains((column, row)) || !IsSampleCellValid(column, row))
                             continue;
 
                         var squaredDistance = Math.Pow(column - candidate.Value.Item1, 2)
@@ -425,7 +425,7 @@ internal static class TerrainBuilder
 
         // A cell is valid when it has an elevation and, if a polygon exists, lies inside it more
         // than two cell widths from its edge, so the sample avoids the trimmed boundary.
-        bool IsPreviewPointValid(int column, int row)
+        bool IsSampleCellValid(int column, int row)
         {
             if (float.IsNaN(grid[column, row]))
                 return false;
@@ -439,7 +439,7 @@ internal static class TerrainBuilder
         }
     }
 
-    private static List<KeyValuePair<string, Point3D>> SampleExistingPoints(Document document, List<ElementId> ids)
+    private static List<KeyValuePair<string, Point3D>> SampleModelLinePoints(Document document, List<ElementId> ids)
     {
         var result = new List<KeyValuePair<string, Point3D>>();
         // Takes roughly every Nth curve so at most about 60 curves are sampled, five points each;
