@@ -274,11 +274,11 @@ internal static partial class ContourBuilder
             elementId = modelCurve.Id;
             return true;
         }
-        catch (global::Autodesk.Revit.Exceptions.ArgumentException)
+        catch (Autodesk.Revit.Exceptions.ArgumentException)
         {
             return false;
         }
-        catch (global::Autodesk.Revit.Exceptions.InvalidOperationException)
+        catch (Autodesk.Revit.Exceptions.InvalidOperationException)
         {
             return false;
         }
