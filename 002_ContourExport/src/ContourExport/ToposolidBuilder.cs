@@ -161,20 +161,12 @@ internal static class ToposolidBuilder
 
             if (writeLog is not null)
             {
-                CultureInfo invariant = CultureInfo.InvariantCulture;
-
-                string message = StringTable.GetString111();
-
-                object[] messageArguments = new object[]
-                {
+                writeLog(string.Format(CultureInfo.InvariantCulture, StringTable.GetString111(),
                     string.Join(StringTable.GetString112(), from item in batch select item.Name),
                     batch.Sum(item => item.Points3D.Count),
                     build,
                     timer.Elapsed.TotalSeconds,
-                    committed ? string.Empty : StringTable.GetString113(),
-                };
-
-                writeLog(string.Format(invariant, message, messageArguments));
+                    committed ? string.Empty : StringTable.GetString113()));
             }
 
             if (!committed)
