@@ -13,7 +13,7 @@ internal static partial class ContourBuilder
     /// Copies the toposolid type under a name built from the interval and major step, or reuses a
     /// type already named that way, then replaces its contour ranges inside one transaction.
     /// </summary>
-    public static ContourTypeResult CreateContours(
+    public static ContourLayerInfo CreateContours(
         Document document,
         ElementId toposolidTypeId,
         double intervalMeters,
@@ -22,7 +22,7 @@ internal static partial class ContourBuilder
         double maxElevationMeters,
         FailurePreprocessor failurePreprocessor)
     {
-        ContourTypeResult result = new();
+        ContourLayerInfo result = new();
         result.TypeId = toposolidTypeId;
         ToposolidType baseType = (ToposolidType)document.GetElement(toposolidTypeId);
         string typeName = string.Format(CultureInfo.InvariantCulture, StringTable.GetString92(), baseType.Name, intervalMeters, intervalMeters * majorStepRatio);

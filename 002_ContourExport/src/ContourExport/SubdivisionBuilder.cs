@@ -28,7 +28,7 @@ internal static class SubdivisionBuilder
     public const double ClipDistance = 300d;
 
     /// <summary>Crea las superficies en <paramref name="doc"/>, una transacción por terreno.</summary>
-    public static StreetReport Generate(
+    public static ContourRequest Generate(
         Document doc,
         IReadOnlyList<Toposolid> toposolids,
         IReadOnlyList<IReadOnlyList<Point2D>> siteOutlines,
@@ -36,7 +36,7 @@ internal static class SubdivisionBuilder
         ModelPlacement placement,
         FailurePreprocessor gate)
     {
-        var report = new StreetReport
+        var report = new ContourRequest
         {
             AsphaltMaterialName = StringTable.GetString96(),
             SidewalkMaterialName = StringTable.GetString97(),

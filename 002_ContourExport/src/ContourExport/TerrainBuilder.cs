@@ -482,7 +482,7 @@ internal static class TerrainBuilder
         private string projectCoordinateSystem;
         private PlacementDeviation deviation;
         private double convergenceDegrees;
-        private ContourTypeResult contourType;
+        private ContourLayerInfo contourType;
         private IReadOnlyList<ContourLine> contours;
         private string lastError;
         private string previewError;
@@ -492,12 +492,12 @@ internal static class TerrainBuilder
         private List<SurfaceSample> primaryDeltas;
         private List<SurfaceSample> secondaryDeltas;
         private BuildReport buildingSummary;
-        private StreetReport roadSummary;
+        private ContourRequest roadSummary;
         /// <summary>
         /// Starts as an empty result so the toposolid count is zero, not null, when creation fails
         /// before sectors are stored.
         /// </summary>
-        private ToposolidResult sectorData = new ToposolidResult();
+        private SubdivisionResult sectorData = new SubdivisionResult();
         private readonly List<string> annotations = new();
         private readonly List<string> exportMessages = new();
         private readonly List<string> buildingWarnings = new();
@@ -516,8 +516,8 @@ internal static class TerrainBuilder
         public void SetValidPointCount(int value) => validPointCount = value;
         public Level GetLevel() => level;
         public void SetLevel(Level value) => level = value;
-        public ToposolidResult GetSectorData() => sectorData;
-        public void SetSectorData(ToposolidResult value) => sectorData = value;
+        public SubdivisionResult GetSectorData() => sectorData;
+        public void SetSectorData(SubdivisionResult value) => sectorData = value;
         public bool IsPlaced() => placed;
         public void SetPlaced(bool value) => placed = value;
         public bool WasRolledBack() => rolledBack;
@@ -530,8 +530,8 @@ internal static class TerrainBuilder
         public void SetConvergenceDegrees(double value) => convergenceDegrees = value;
         public List<string> GetAnnotations() => annotations;
         public List<Toposolid> GetToposolids() => GetSectorData().Toposolids;
-        public ContourTypeResult GetContourType() => contourType;
-        public void SetContourType(ContourTypeResult value) => contourType = value;
+        public ContourLayerInfo GetContourType() => contourType;
+        public void SetContourType(ContourLayerInfo value) => contourType = value;
         /// <summary>
         /// Returns the preview contour lines set through SetContours.
         /// </summary>
@@ -554,8 +554,8 @@ internal static class TerrainBuilder
         public List<string> GetExportMessages() => exportMessages;
         public BuildReport GetBuildingSummary() => buildingSummary;
         public void SetBuildingSummary(BuildReport value) => buildingSummary = value;
-        public StreetReport GetRoadSummary() => roadSummary;
-        public void SetRoadSummary(StreetReport value) => roadSummary = value;
+        public ContourRequest GetRoadSummary() => roadSummary;
+        public void SetRoadSummary(ContourRequest value) => roadSummary = value;
         public List<string> GetBuildingWarnings() => buildingWarnings;
 
         /// <summary>

@@ -26,7 +26,7 @@ internal static class ToposolidBuilder
     /// of BatchSize outlines each. A batch whose transaction fails as a whole
     /// is retried one outline at a time, so one bad outline never fails its neighbours.
     /// </summary>
-    public static ToposolidResult CreateToposolids(
+    public static SubdivisionResult CreateToposolids(
         Document document,
         IReadOnlyList<PlanarOutline> outlines,
         ElementId toposolidTypeId,
@@ -34,7 +34,7 @@ internal static class ToposolidBuilder
         FailurePreprocessor preprocessor,
         IProgress<int>? report = null)
     {
-        ToposolidResult result = new ToposolidResult();
+        SubdivisionResult result = new SubdivisionResult();
         result.Planned(outlines.Count);
 
         // A BatchSize of zero or less still gives batches of one outline, so the loop always
@@ -85,7 +85,7 @@ internal static class ToposolidBuilder
         ElementId toposolidTypeId,
         ElementId targetLevelId,
         FailurePreprocessor preprocessor,
-        ToposolidResult result)
+        SubdivisionResult result)
     {
         bool single = batch.Count == 1;
 

@@ -4,7 +4,7 @@ namespace ContourExport;
 /// What the road and sidewalk subdivisions came to, for the report; SectorTimings and
 /// FailureDetails are created empty and cannot be replaced.
 /// </summary>
-internal sealed class StreetReport
+internal sealed class ContourRequest
 {
     public int RoadCount { get; set; }
     public int SidewalkCount { get; set; }

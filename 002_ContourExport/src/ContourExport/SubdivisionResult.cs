@@ -6,7 +6,7 @@ namespace ContourExport;
 /// <summary>
 /// Holds the toposolids built, their outlines, messages and the planned count.
 /// </summary>
-internal sealed class ToposolidResult
+internal sealed class SubdivisionResult
 {
     public List<Toposolid> Toposolids { get; } = [];
 

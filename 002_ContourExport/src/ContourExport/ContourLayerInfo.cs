@@ -6,7 +6,7 @@ namespace ContourExport;
 /// What setting the contours on a toposolid type came to: the type's name, whether it was newly
 /// made, whether the contour ranges read back as set, the error if any, and the type to build with.
 /// </summary>
-internal sealed class ContourTypeResult
+internal sealed class ContourLayerInfo
 {
     public string TypeName { get; set; }
 
