@@ -4,11 +4,11 @@ using CYMERIX.TopoMap.Core.Geo;
 namespace ContourExport;
 
 /// <summary>A named check point (model metres) and the toposolid surface height found under it.</summary>
-internal sealed class SurfaceSample
+internal sealed class ContourPoint
 {
     private readonly double? surfaceElevation;
 
-    public SurfaceSample(string name, Point3D point, double? surfaceElevation)
+    public ContourPoint(string name, Point3D point, double? surfaceElevation)
     {
         Name = name;
         Point = point;
@@ -26,10 +26,10 @@ internal sealed class SurfaceSample
 /// <summary>Measures the built toposolid surfaces under check points.</summary>
 internal static partial class ContourBuilder
 {
-    public static List<SurfaceSample> MeasureSurface(IEnumerable<Element> elements, IEnumerable<KeyValuePair<string, Point3D>> samples)
+    public static List<ContourPoint> MeasureSurface(IEnumerable<Element> elements, IEnumerable<KeyValuePair<string, Point3D>> samples)
     {
         List<XYZ[]> triangles = TinMeshBuilder.TopTriangles(elements).ToList();
-        return samples.Select(sample => new SurfaceSample(sample.Key, sample.Value, SurfaceAt(triangles,
+        return samples.Select(sample => new ContourPoint(sample.Key, sample.Value, SurfaceAt(triangles,
             UnitConverter.MetersToInternal(sample.Value.X), UnitConverter.MetersToInternal(sample.Value.Y)))).ToList();
     }
 

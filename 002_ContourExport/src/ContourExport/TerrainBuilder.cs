@@ -489,8 +489,8 @@ internal static class TerrainBuilder
         private int triangleCount;
         private BuildResult modelLineResult;
         private FailurePreprocessor failures;
-        private List<SurfaceSample> primaryDeltas;
-        private List<SurfaceSample> secondaryDeltas;
+        private List<ContourPoint> primaryDeltas;
+        private List<ContourPoint> secondaryDeltas;
         private BuildReport buildingSummary;
         private ContourRequest roadSummary;
         /// <summary>
@@ -547,10 +547,10 @@ internal static class TerrainBuilder
         public void SetModelLineResult(BuildResult value) => modelLineResult = value;
         public FailurePreprocessor GetFailures() => failures;
         public void SetFailures(FailurePreprocessor value) => failures = value;
-        public List<SurfaceSample> GetPrimaryDeltas() => primaryDeltas;
-        public void SetPrimaryDeltas(List<SurfaceSample> value) => primaryDeltas = value;
-        public List<SurfaceSample> GetSecondaryDeltas() => secondaryDeltas;
-        public void SetSecondaryDeltas(List<SurfaceSample> value) => secondaryDeltas = value;
+        public List<ContourPoint> GetPrimaryDeltas() => primaryDeltas;
+        public void SetPrimaryDeltas(List<ContourPoint> value) => primaryDeltas = value;
+        public List<ContourPoint> GetSecondaryDeltas() => secondaryDeltas;
+        public void SetSecondaryDeltas(List<ContourPoint> value) => secondaryDeltas = value;
         public List<string> GetExportMessages() => exportMessages;
         public BuildReport GetBuildingSummary() => buildingSummary;
         public void SetBuildingSummary(BuildReport value) => buildingSummary = value;
